@@ -1522,7 +1522,7 @@ namespace WpfMeltalorNew
             double firstColumn = 0;//火种序号列
             // The serial column takes the width of grid column 0. A width of 0 turns the serial
             // column off.
-            firstColumn = Convert.ToDouble(cfg.Columns[0].Width);
+            firstColumn = Convert.ToDouble(cfg.Columns[0].Width.ToString());
             for (int i = 0; i < cfg.Columns.Count; i++)
             {
                 headerW.Add(cfg.Columns[i].Width.ToString());
@@ -2116,7 +2116,7 @@ namespace WpfMeltalorNew
             double ReportWidth = page.Width;
             //计算每行的总列
             double firstColumn = 0;//火种序号列
-            firstColumn = Convert.ToDouble(cfg.Columns[0].Width);
+            firstColumn = Convert.ToDouble(cfg.Columns[0].Width.ToString());
             for (int i = 0; i < cfg.Columns.Count; i++)
             {
                 headerW.Add(cfg.Columns[i].Width.ToString());
@@ -2615,7 +2615,7 @@ namespace WpfMeltalorNew
 
         #region 打印普通报表
         //打印预览
-        public void PrintPreview(string title, C1FlexGrid cfg, DataSet ds, string findStr_header, string custFootText, bool ynglbool)
+        public void PrintPreview(string title, C1FlexGrid cfg, DataSet ds, string findStr_header, string custFootText, bool ynglbool = false)
         {
             // ynglbool goes into the totals decision of loadPrintData.
             this.loadPrintData(title, cfg, ds, findStr_header, custFootText, ynglbool);
@@ -2627,7 +2627,7 @@ namespace WpfMeltalorNew
         }
 
         //直接打印
-        public void Print(string title, C1FlexGrid cfg, DataSet ds, string findStr_header, string custFootText, bool ynglbool)
+        public void Print(string title, C1FlexGrid cfg, DataSet ds, string findStr_header, string custFootText, bool ynglbool = false)
         {
             this.loadPrintData(title, cfg, ds, findStr_header, custFootText,ynglbool);
             //直接打印

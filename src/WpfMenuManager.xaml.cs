@@ -6,10 +6,8 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Data;
-using TalveFenWpfHelpMeRongqi;
 using C1.WPF.FlexGrid;
 using System.Data.SqlClient;
-using C1.C1Excel;
 
 namespace WpfMeltalorNew
 {

@@ -1,5 +1,4 @@
 using C1.WPF.FlexGrid;
-using C1.WPF.FlexGridFilter;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Dictionary;

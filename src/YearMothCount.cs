@@ -10,7 +10,6 @@ using Microsoft.Win32;
 using System.Net.NetworkInformation;
 using System.Management;
 using C1.WPF;
-using C1.WPF.FlexGrid.Summarizer;
 using C1.WPF.FlexGrid;
 namespace WpfMeltalorNew
 {

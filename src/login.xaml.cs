@@ -178,6 +178,14 @@ namespace WpfMeltalorNew
                         newDE.EditData("insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (6,'hd_softreg','软件注册','softreg',2,1,1,'wpfReg')", true);
                         newDE.EditData("insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (6,'hd_about','关于','about',3,1,1,'wpfAbout')", true);
 
+                        // Business tables, sys_SetupPublic flags and menu rows: data\slhynew.sql, run batch by batch (split on lines holding only GO)
+                        foreach (string sqlBatch in System.Text.RegularExpressions.Regex.Split(File.ReadAllText(System.AppDomain.CurrentDomain.BaseDirectory.ToString() + "data\\slhynew.sql"), @"^[ \t]*GO[ \t]*\r?$", System.Text.RegularExpressions.RegexOptions.Multiline | System.Text.RegularExpressions.RegexOptions.IgnoreCase))
+                        {
+                            if (sqlBatch.Trim().Length > 0)
+                            {
+                                newDE.EditData(sqlBatch, true);
+                            }
+                        }
                     }
                 }
 

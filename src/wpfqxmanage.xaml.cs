@@ -1,6 +1,5 @@
 using C1.WPF.FlexGrid;
 using Stimulsoft.Report;
-using Stimulsoft.Report.Export;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,9 +1,6 @@
 using C1.WPF.Excel;
 using Stimulsoft.Report;
 using Stimulsoft.Report.Dictionary;
-using Stimulsoft.Report.Export;
-using Stimulsoft.Report.Print;
-using Stimulsoft.Report.Wpf;
 using System;
 using System.ComponentModel;
 using System.Data;

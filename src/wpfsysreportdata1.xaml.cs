@@ -7,7 +7,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using C1.WPF.FlexGrid;
-using C1.WPF.FlexGrid.Imaging;
 using C1.WPF.Excel;
 using System.Windows.Ink;
 using System.Data.OleDb;

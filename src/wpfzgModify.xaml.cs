@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Media.Imaging;
 using System.Data;
 using System.Collections;
-using Stimulsoft.Report.Wpf;
 using Stimulsoft.Report.Components;
 using Stimulsoft.Report.Dictionary;
 using System.IO;

@@ -1,0 +1,100 @@
+-- Business schema, sys_SetupPublic flags and menu rows for a newly created slhynew database.
+-- Run once by login.xaml.cs at first start, right after its own tables and seed rows.
+-- Batches are separated by lines that hold only GO; each batch is run with DataEdit.EditData(batch, true).
+-- Column order matters: the windows read several columns by position (noted per table).
+
+-- Product series (产品系列)
+CREATE TABLE [dbo].[base_cpxl]([xlID] [int] NOT NULL,[xlName] [varchar](50) NULL,CONSTRAINT [PK_base_cpxl] PRIMARY KEY CLUSTERED([xlID] ASC)) ON [PRIMARY]
+GO
+-- Product types (产品类型)
+CREATE TABLE [dbo].[base_cptype]([typeID] [int] NOT NULL,[typeName] [varchar](50) NULL,CONSTRAINT [PK_base_cptype] PRIMARY KEY CLUSTERED([typeID] ASC)) ON [PRIMARY]
+GO
+-- Products (产品信息). One decimal(18,2) price column per base_xsPrice row is added by wpfBaseData
+-- (base_xsPrice save: ALTER TABLE base_cpinfo ADD [PriceName]), so no price column is created here.
+CREATE TABLE [dbo].[base_cpinfo]([cpID] [int] NOT NULL,[cpName] [varchar](50) NULL,[cpPym] [varchar](50) NULL,[xlID] [int] NULL,[typeID] [int] NULL,[hsxs] [int] NULL,CONSTRAINT [PK_base_cpinfo] PRIMARY KEY CLUSTERED([cpID] ASC)) ON [PRIMARY]
+GO
+-- Sales price types (销售价格种类): column 1 = price column name in base_cpinfo/priceModifyDetail,
+-- column 2 = its caption (wpfBaseData.cs reads Row[1] and Row[2]).
+CREATE TABLE [dbo].[base_xsPrice]([PriceID] [int] NOT NULL,[PriceName] [varchar](50) NULL,[PriceShowText] [varchar](50) NULL,CONSTRAINT [PK_base_xsPrice] PRIMARY KEY CLUSTERED([PriceID] ASC)) ON [PRIMARY]
+GO
+-- Regions (片区信息)
+CREATE TABLE [dbo].[base_pqinfo]([pqID] [int] NOT NULL,[pqName] [varchar](50) NULL,CONSTRAINT [PK_base_pqinfo] PRIMARY KEY CLUSTERED([pqID] ASC)) ON [PRIMARY]
+GO
+-- Salesmen (销售员信息)
+CREATE TABLE [dbo].[base_xsyinfo]([xsyID] [int] NOT NULL,[xsyName] [varchar](50) NULL,CONSTRAINT [PK_base_xsyinfo] PRIMARY KEY CLUSTERED([xsyID] ASC)) ON [PRIMARY]
+GO
+-- Settlement methods (结算方式)
+CREATE TABLE [dbo].[base_jsway]([jsID] [int] NOT NULL,[jsName] [varchar](50) NULL,CONSTRAINT [PK_base_jsway] PRIMARY KEY CLUSTERED([jsID] ASC)) ON [PRIMARY]
+GO
+-- Dealers (经销商信息): pqID = region (report filters c.pqID / f.pqID), PriceID = base_xsPrice row.
+CREATE TABLE [dbo].[base_jxsinfo]([jxsID] [int] NOT NULL,[jxsName] [varchar](50) NULL,[pqID] [int] NULL,[PriceID] [int] NULL,CONSTRAINT [PK_base_jxsinfo] PRIMARY KEY CLUSTERED([jxsID] ASC)) ON [PRIMARY]
+GO
+-- Dealer rebate rates (经销商折扣信息): columns 1-3 are jxsID, cpID, cpName (wpfjxsZGinfo inserts by position).
+CREATE TABLE [dbo].[base_jxsZGinfo]([zgID] [int] IDENTITY(1,1) NOT NULL,[jxsID] [int] NULL,[cpID] [int] NULL,[cpName] [varchar](50) NULL,[cpzg] [float] NULL,[yfzg] [float] NULL,[mothzg] [float] NULL,[yearzg] [float] NULL,CONSTRAINT [PK_base_jxsZGinfo] PRIMARY KEY CLUSTERED([zgID] ASC)) ON [PRIMARY]
+GO
+-- Sales bills (产品销售): column 0 = bill number, column 1 = dealer. The reversal window copies
+-- columns 1.. in order from the original bill and skips DjDateTime, xsWay, oldxsID, tsay and UserName,
+-- so those five stay at the end.
+CREATE TABLE [dbo].[ProductXS]([xsID] [varchar](21) NOT NULL,[jxsID] [int] NULL,[xsyID] [int] NULL,[jsID] [int] NULL,[yfzgbool] [bit] NULL,[tcpsl] [float] NULL,[tcpjs] [float] NULL,[tAmount] [decimal](18, 2) NULL,[tzgAmount] [decimal](18, 2) NULL,[tshAmount] [decimal](18, 2) NULL,[skren] [varchar](50) NULL,[thren] [varchar](50) NULL,[fhren] [varchar](50) NULL,[DjDateTime] [datetime] NULL,[xsWay] [varchar](50) NULL,[oldxsID] [varchar](21) NULL,[tsay] [varchar](200) NULL,[UserName] [varchar](50) NULL,CONSTRAINT [PK_ProductXS] PRIMARY KEY CLUSTERED([xsID] ASC)) ON [PRIMARY]
+GO
+-- Sales bill lines: column 0 = line number, 1 = bill number, 2 = cpID, 3 = cpName (read by position).
+CREATE TABLE [dbo].[ProductXSDetail]([DetailID] [int] IDENTITY(1,1) NOT NULL,[xsID] [varchar](21) NULL,[cpID] [int] NULL,[cpName] [varchar](50) NULL,[cpPrice] [decimal](18, 2) NULL,[cpjs] [float] NULL,[cpsl] [float] NULL,[zlcpjs] [float] NULL,[zlcpsl] [float] NULL,[Amount] [decimal](18, 2) NULL,[zgbl] [float] NULL,[zgAmount] [decimal](18, 2) NULL,[ssAmount] [decimal](18, 2) NULL,CONSTRAINT [PK_ProductXSDetail] PRIMARY KEY CLUSTERED([DetailID] ASC)) ON [PRIMARY]
+GO
+-- Flags read by the bill, month and year windows (Convert.ToBoolean of the row 1 value).
+ALTER TABLE [dbo].[sys_SetupPublic] ADD [YNModifyTitle] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNModifyTitle] DEFAULT ((0)),[YNAutoMonthOK] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNAutoMonthOK] DEFAULT ((0)),[YNAutoYearOK] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNAutoYearOK] DEFAULT ((0))
+GO
+update sys_SetupPublic set YNModifyTitle=0,YNAutoMonthOK=0,YNAutoYearOK=0 where sysStupID=1
+GO
+-- Menu rows for the windows that only an InstanceName opens (DataName becomes the window's Name).
+-- 1 系统参数: keep 退出系统 last.
+update sys_Menu2 set ShowXH=6 where MenuID1=1 and MenuName2='sd_exit'
+GO
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (1,'sd_publicsetup','公共设置','sys_SetupPublic',4,1,1,'wpfPublicSetup')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (1,'sd_qxmanage','权限管理','sys_User_qxList',5,1,1,'wpfQxManage')
+GO
+-- 2 基础数据
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_cpinfo','产品信息','base_cpinfo',2,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_cpxl','产品系列','base_cpxl',3,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_cptype','产品类型','base_cptype',4,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_xsprice','销售价格种类','base_xsPrice',5,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_jxsinfo','经销商信息','base_jxsinfo',6,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_pqinfo','片区信息','base_pqinfo',7,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_xsyinfo','销售员信息','base_xsyinfo',8,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_jsway','结算方式','base_jsway',9,1,1,'wpfBaseData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (2,'db_jxszginfo','经销商折扣信息','base_jxsZGinfo',10,1,1,'wpfjxsZGinfo')
+GO
+-- 3 数据操作 (next to 数据备份 / 数据还原)
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (3,'db_dataclear','数据清零','sys_DataClear',3,1,1,'wpfDataClear')
+GO
+-- 4 业务操作
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_productxs','产品销售','ProductXS',1,1,1,'wpfProductXS')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_productxs_bd','销售单据','ProductXS_BD',2,1,1,'wpfProductXS_BD')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_productxs_ch','销售单据冲红','ProductXS',3,1,1,'wpfProductXS_CH')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_productxs_find','商品销售查询','ProductXS_Find',4,1,1,'wpfProductXS_Find')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_pricemodify','价格调整','priceModify',5,1,1,'wpfpriceModify')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_pricemodify_find','价格调整查询','priceModify',6,1,1,'wpfYearMoth')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_zgmodify','折扣信息录入','zgModify',7,1,1,'wpfzgModify')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_zgmodify_find','折扣调整查询','zgModify',8,1,1,'wpfYearMoth')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_monthcount','月度统计','MonthCount',9,1,1,'wpfMonthCount')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_yearcount','年度统计','YearCount',10,1,1,'wpfYearCount')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_count','销售统计','XS_Count',11,1,1,'XS_Count')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_detail','销售明细','XS_Detail',12,1,1,'XS_Detail')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_pqcount','片区销售统计','XS_PQCount',13,1,1,'XS_PQCount')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_cptypecount','产品类型销售统计','XS_CPTypeCount',14,1,1,'XS_CPTypeCount')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_cpxlcount','产品系列销售统计','XS_CPXlCount',15,1,1,'XS_CPXlCount')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (4,'dd_xs_xsycount','销售员销售统计','XS_XSYCount',16,1,1,'XS_XSYCount')
+GO
+-- 7 数据设计
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_menumanager','菜单管理','sys_Menu1',1,1,1,'wpfMenuManager')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_tablesinge','数据表设计','TableSignforAll',2,1,1,'wpfTableSingeforAll')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_tablesinge_gl','关联表设计','TableSignforAll_GL',3,1,1,'wpfTableSingeforAll_GL')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_reportdata','报表管理','sys_ReportData',4,1,1,'wpfsysReportData')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_comboxinput','下拉输入设置','sys_ComboxInput',5,1,1,'wpfComboxInput')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_fastinput','快速录入设置','sys_FastInput',6,1,1,'wpfFastInput')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_cpunitsetup','产品单位设置','sys_cpUnitSetup',7,1,1,'wpfcpUnitSetup')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_numtormb','金额大写设置','sys_NumToRMB',8,1,1,'wpfNumToRMB')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_selectitems','查询项目设置','sys_SelectItems',9,1,1,'wpfSelectItems')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_mainanddetail','主从表设置','sys_MainAndDetail',10,1,1,'wpfMainAndDetail')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_dataclearmanager','资料清空管理','sys_DataClear',11,1,1,'wpfDataClearManager')
+insert into sys_Menu2(MenuID1,MenuName2,HeaderText2,DataName,ShowXH,ynSysMenu,ynUsebool,InstanceName) values (7,'sg_sqledit','SQL编辑','SQLEdit',12,1,1,'wpfSQLEdit')
+GO
