@@ -14,7 +14,7 @@ dotnet build tests/WpfMeltalorNew.Tests/WpfMeltalorNew.Tests.csproj -c Release -
 runner="${NUGET_PACKAGES:-$HOME/.nuget/packages}/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 out=tests/WpfMeltalorNew.Tests/bin/Release/net48
 set +e
-MONO_IOMAP=all mono "$runner" "$out/WpfMeltalorNew.Tests.dll" -noshadow -xml "$out/results.xml"
+mono "$runner" "$out/WpfMeltalorNew.Tests.dll" -noshadow -xml "$out/results.xml"
 rc=$?
 set -e
 python3 - "$out/results.xml" <<'PY'

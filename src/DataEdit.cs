@@ -30,11 +30,6 @@ namespace WpfMeltalorNew
         private static readonly object orderNumberLock = new object();
         private static int orderNumberSeq = new Random().Next(10000);
 
-        /// <summary>
-        /// The sys_Setup_0 print settings row of the last table given to sysStupValue.
-        /// </summary>
-        internal DataRow SetupValues { get; private set; }
-
         #region SQL
 
         /// <summary>
@@ -465,7 +460,7 @@ namespace WpfMeltalorNew
         }
 
         /// <summary>
-        /// 确保tbName有sys_Setup_0打印参数记录（从'Public'记录复制），并读入本实例
+        /// 确保tbName有sys_Setup_0打印参数记录（从'Public'记录复制）；ReportPrint和系统设置窗口读这条记录
         /// </summary>
         public void sysStupValue(string tbName)
         {
@@ -473,8 +468,6 @@ namespace WpfMeltalorNew
             ExecuteSql("if not exists (select 1 from sys_Setup_0 where tableName=@tb) " +
                 "insert into sys_Setup_0(tableName," + cols + ") select top 1 @tb," + cols + " from sys_Setup_0 where tableName='Public'",
                 SqlArg("@tb", tbName));
-            DataTable dt = QueryTable("select top 1 * from sys_Setup_0 where tableName=@tb", SqlArg("@tb", tbName));
-            SetupValues = dt.Rows.Count > 0 ? dt.Rows[0] : null;
         }
 
         /// <summary>
@@ -912,9 +905,9 @@ namespace WpfMeltalorNew
         private StiReport BuildReportTemplate(string repName, string title, string maker, List<DefaultReportSource> sources)
         {
             StiReport rep = new StiReport();
-            StiPage page = new StiPage();
+            // A new report has its one page already; the windows find it as "Page1".
+            StiPage page = rep.Pages[0];
             page.Name = "Page1";
-            rep.Pages.Add(page);
 
             StiPageHeaderBand header = new StiPageHeaderBand();
             header.Name = "PageHeaderBand1";
@@ -1436,7 +1429,7 @@ namespace WpfMeltalorNew
                     continue;
                 }
                 object text = cfg[row, cfg.Columns.IndexOf(source)];
-                if (text == null)
+                if (text == null || text is DBNull)
                 {
                     continue;
                 }

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Data.SqlClient;
 using System.Globalization;
 using C1.WPF.Excel;
 using C1.WPF.FlexGrid;
@@ -9,7 +11,9 @@ namespace WpfMeltalorNew.ExcelExport
     /// <summary>
     /// Copies a grid into an Excel sheet: the shown columns' headers, then the shown rows, then
     /// the footer (totals) row when it holds values. Numbers stay numbers; other values are
-    /// written as the grid shows them.
+    /// written as the grid shows them. tbname, where given, is the database table the grid shows
+    /// (the windows' tbName, or tbNameDetail for a detail grid); the sheet tab then carries the
+    /// table's heading, its shown text (tbShowText) from the table settings.
     /// </summary>
     public static class ExcelFilter
     {
@@ -18,7 +22,7 @@ namespace WpfMeltalorNew.ExcelExport
             WriteGrid(grid, sheet, 0);
         }
 
-        /// <summary>As Save(grid, sheet); the sheet is named after the table.</summary>
+        /// <summary>As Save(grid, sheet); the sheet is named after the table's heading.</summary>
         public static void Save(C1FlexGrid grid, XLSheet sheet, string tbname)
         {
             NameSheet(sheet, tbname);
@@ -27,7 +31,7 @@ namespace WpfMeltalorNew.ExcelExport
 
         /// <summary>
         /// The title in the first line and the master (bill head) text in the second, then the
-        /// grid; the sheet is named after the table.
+        /// grid; the sheet is named after the (detail) table's heading.
         /// </summary>
         public static void Save(C1FlexGrid grid, XLSheet sheet, string title, string cfgMain, string tbname)
         {
@@ -44,12 +48,30 @@ namespace WpfMeltalorNew.ExcelExport
                 return;
             }
             // Excel takes at most 31 characters and none of : \ / ? * [ ] in a sheet name.
-            string name = tbname;
+            string name = TableHeading(tbname);
             foreach (char c in ":\\/?*[]")
             {
                 name = name.Replace(c, '_');
             }
             sheet.Name = name.Length > 31 ? name.Substring(0, 31) : name;
+        }
+
+        // The table's shown text: tbShowText of its settings (the plain pair, else the master/detail
+        // pair); the table name when neither has one.
+        private static string TableHeading(string tbname)
+        {
+            DataTable dt = new DataEdit().QueryTable(
+                "select tbShowText from sys_tbSigneMain where tbName=@tb union all select tbShowText from sys_tbSigneMain_Relation where tbName=@tb",
+                new SqlParameter("@tb", tbname));
+            foreach (DataRow r in dt.Rows)
+            {
+                string text = r[0].ToString().Trim();
+                if (text.Length > 0)
+                {
+                    return text;
+                }
+            }
+            return tbname;
         }
 
         private static void WriteGrid(C1FlexGrid grid, XLSheet sheet, int firstRow)

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.SqlClient;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;
@@ -64,6 +65,12 @@ namespace WpfMeltalorNew
             if (!File.Exists(Environment.SystemDirectory + "\\" + reg.RegFileName + ".bin"))
             {
                 reg.WriteRegInfo(reg.GetHardId(), "");
+                // WriteRegInfo has told the user why it could not write (e.g. no administrator
+                // rights); without a record the trial cannot be counted, so the program ends.
+                if (!File.Exists(Environment.SystemDirectory + "\\" + reg.RegFileName + ".bin"))
+                {
+                    return false;
+                }
             }
             if (RegisteredBool(reg))
             {
@@ -100,9 +107,8 @@ namespace WpfMeltalorNew
             {
                 MenuItem item1 = new MenuItem();
                 item1.Header = row1["HeaderText"].ToString();
-                // MenuID is an int column, formatted here as a number.
-                int menuID = Convert.ToInt32(row1["MenuID"]);
-                DataTable dt2 = data.getTable("select HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=" + menuID.ToString() + " and ynUsebool=1 order by ShowXH");
+                DataTable dt2 = data.QueryTable("select HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=@id and ynUsebool=1 order by ShowXH",
+                    new SqlParameter("@id", row1["MenuID"]));
                 foreach (DataRow row2 in dt2.Rows)
                 {
                     MenuItem item2 = new MenuItem();
@@ -172,16 +178,8 @@ namespace WpfMeltalorNew
         /// </summary>
         private bool IsQxKey(string dataName)
         {
-            DataTable dt = new DataEdit().getTable("select xmName from sys_User_qxList");
-            foreach (DataRow row in dt.Rows)
-            {
-                // Compared without case, as the database compares xmName in yn_qx_bool.
-                if (string.Equals(row["xmName"].ToString().Trim(), dataName, StringComparison.OrdinalIgnoreCase))
-                {
-                    return true;
-                }
-            }
-            return false;
+            return new DataEdit().QueryTable("select xmName from sys_User_qxList where xmName=@name",
+                new SqlParameter("@name", dataName)).Rows.Count > 0;
         }
 
         private void NoRightMessage(string headerText)

@@ -497,7 +497,7 @@ namespace WpfMeltalorNew
                         sumrow.Name = "sumrow" + i.ToString();
 
                         // Called first because it sets TotalRowWay, which the branches below test.
-                        if (ynbhTotalRowbool(BandSource, i, false))
+                        if (ynbhTotalRowbool(BandSource, i, ynglbool))
                         {
                             // Only these five aggregate names produce text. Any other configured
                             // name leaves the cell empty but still bordered.

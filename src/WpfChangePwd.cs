@@ -55,16 +55,16 @@ namespace WpfMeltalorNew
             {
                 if (StartValue.UserName == "devadmin")
                 {
-                    ud.EditData("Update sys_Manager set ManagePwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()) + "' where ManageID=" + StartValue.UserID, true);
+                    ud.EditData("Update sys_Manager set ManagePwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()).Replace("'", "''") + "' where ManageID=" + StartValue.UserID, true);
                 }
             }
             else if (StartValue.ManageType == 8)
             {
-                ud.EditData("Update sys_Manager set ManagePwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()) + "' where ManageID=" + StartValue.UserID, true);
+                ud.EditData("Update sys_Manager set ManagePwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()).Replace("'", "''") + "' where ManageID=" + StartValue.UserID, true);
             }
             else
             {
-                ud.EditData("Update sys_userInfo set UserPwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()) + "' where usID=" + StartValue.UserID, true);
+                ud.EditData("Update sys_userInfo set UserPwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()).Replace("'", "''") + "' where usID=" + StartValue.UserID, true);
             }
             MessageBox.Show("修改密码成功，欢迎使用本软件！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 

@@ -153,8 +153,6 @@ namespace WpfMeltalorNew
             DataEdit de = new DataEdit();
             //报表名称
             string rptN = "XS_Count";//当前报表名
-            //读取报表ID值
-            repID = Convert.ToInt32(de.GetAllInfo("select repID from sys_ReportData where ReportName='" + rptN + "'"));
             //生成当前报表mrt文件
             string s = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\data\" + rptN + ".mrt";
             //该表是否已经存在
@@ -163,7 +161,8 @@ namespace WpfMeltalorNew
                 //不存在表，则新建默认表
                 de.WriteReportFiel(s, true, this.tbName, rptN, Title, StartValue.TrueName);
             }
-            else
+            //读取报表ID值
+            repID = Convert.ToInt32(de.GetAllInfo("select repID from sys_ReportData where ReportName='" + rptN + "'"));
             {
                 //判断当前表用户是否已经编辑
                 if (de.ynFaBubool(rptN))

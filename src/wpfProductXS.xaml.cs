@@ -733,13 +733,12 @@ namespace WpfMeltalorNew
             {
                 DataEdit m = new DataEdit();
                 string strTbName = tbNameMain;
-                repID = Convert.ToInt32(m.GetAllInfo("select repID from sys_ReportData where ReportName='" + strTbName + "'"));
                 string path = AppDomain.CurrentDomain.BaseDirectory.ToString() + "\\data\\" + strTbName + ".mrt";
                 if (!m.ynReportNamebool(strTbName))//第一次打开，自动生成报表样式，发布用户定义报表
                 {
                     m.WriteReportFiel(path, true, tbNameMain, strTbName, "测试数据", StartValue.TrueName);
                 }
-                else
+                repID = Convert.ToInt32(m.GetAllInfo("select repID from sys_ReportData where ReportName='" + strTbName + "'"));
                 {
                     if (m.ynFaBubool(strTbName))
                     {

@@ -472,7 +472,6 @@ namespace WpfMeltalorNew
             {
                 myde.WriteReportFiel(AppPath, true, tbNameMain, strTableName, Title, StartValue.TrueName);
             }
-            else
             {
                 if (myde.ynFaBubool(strTableName))
                 {

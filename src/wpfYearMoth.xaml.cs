@@ -78,7 +78,7 @@ namespace WpfMeltalorNew
             //网格1
             DataEdit edt = new DataEdit();
             // Combined master and detail key, e.g. "YearMain_YearMainDetail".
-            edt.InsertIntoDataClear(tbName + "_" + tbNameDetail, this.Title, false);
+            edt.InsertIntoDataClear(tbName + "_" + tbNameDetail, this.Title, true);
             edt.InsertDetail(tbName,false);
             edt.sysStupValue(tbName);
             loadData();

@@ -590,7 +590,7 @@ namespace WpfMeltalorNew
             {
                 sa.WriteReportFiel(pathStr, true, tbNameMain, ReportName, this.Title, StartValue.TrueName);  //参数依次为：报表保存路径，系统发布报表？，数据表名，报表名称，报表标题，制表人
             }
-            else  //如果存在此报表的记录，本地不一定存在报表文件
+            //如果存在此报表的记录，本地不一定存在报表文件
             {
                 if (sa.ynFaBubool(ReportName) == true)
                 {

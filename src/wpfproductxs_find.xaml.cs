@@ -122,7 +122,7 @@ namespace WpfMeltalorNew
             {
                 filter.ValueFilter.Clear();
                 var cd1 = filter.ConditionFilter.Condition1;
-                cd1.Operator = ConditionOperator.LessThan;
+                cd1.Operator = ConditionOperator.GreaterThanOrEqualTo;
                 cd1.Parameter = Convert.ToDateTime(DateTime.Now.Year.ToString() + "-" + DateTime.Now.Month.ToString()  + "-1 00:00:00");
                 var cd2 = filter.ConditionFilter.Condition2;
                 cd2.Operator = ConditionOperator.LessThanOrEqualTo;

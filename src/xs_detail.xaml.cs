@@ -119,17 +119,14 @@ namespace WpfMeltalorNew
         {
             DataEdit de = new DataEdit();
             string ReportName = "XS_Detail";
-            // repID is read before the template is written, so a report that has no row yet leaves
-            // repID at whatever this returns. XS_PQCount reads it after WriteReportFiel.
-            repID = Convert.ToInt32(de.GetAllInfo("select repID from sys_ReportData where ReportName='" + ReportName + "'"));
             string sloadfile = AppDomain.CurrentDomain.BaseDirectory.ToString() + @"\data\" + ReportName + ".mrt";
-            // If no sys_ReportData row exists, a new one is registered from the local .mrt file
-            // and nothing is loaded into rep in this call.
+            // If no sys_ReportData row exists, a new one is registered from the local .mrt file.
             if (de.ynReportNamebool(ReportName) == false)
             {
                 de.WriteReportFiel(sloadfile, true, tbName, ReportName, this.Title, StartValue.TrueName);
             }
-            else if (de.ynFaBubool(ReportName) == true)
+            repID = Convert.ToInt32(de.GetAllInfo("select repID from sys_ReportData where ReportName='" + ReportName + "'"));
+            if (de.ynFaBubool(ReportName) == true)
             {
                 if (System.IO.File.Exists(sloadfile) == true)
                 {

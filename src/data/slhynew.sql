@@ -9,13 +9,19 @@ GO
 -- Product types (产品类型)
 CREATE TABLE [dbo].[base_cptype]([typeID] [int] NOT NULL,[typeName] [varchar](50) NULL,CONSTRAINT [PK_base_cptype] PRIMARY KEY CLUSTERED([typeID] ASC)) ON [PRIMARY]
 GO
--- Products (产品信息). One decimal(18,2) price column per base_xsPrice row is added by wpfBaseData
--- (base_xsPrice save: ALTER TABLE base_cpinfo ADD [PriceName]), so no price column is created here.
-CREATE TABLE [dbo].[base_cpinfo]([cpID] [int] NOT NULL,[cpName] [varchar](50) NULL,[cpPym] [varchar](50) NULL,[xlID] [int] NULL,[typeID] [int] NULL,[hsxs] [int] NULL,CONSTRAINT [PK_base_cpinfo] PRIMARY KEY CLUSTERED([cpID] ASC)) ON [PRIMARY]
+-- Products (产品信息): one decimal(18,2) price column per base_xsPrice row, in the same order as
+-- those rows. hsxs (unit conversion) is read with Convert.ToDouble by the sales bill.
+CREATE TABLE [dbo].[base_cpinfo]([cpID] [int] NOT NULL,[cpName] [varchar](50) NULL,[cpPym] [varchar](50) NULL,[xlID] [int] NULL,[typeID] [int] NULL,[hsxs] [int] NOT NULL,[lsPrice] [decimal](18, 2) NULL,[pfPrice] [decimal](18, 2) NULL,[hyPrice] [decimal](18, 2) NULL,CONSTRAINT [PK_base_cpinfo] PRIMARY KEY CLUSTERED([cpID] ASC)) ON [PRIMARY]
 GO
--- Sales price types (销售价格种类): column 1 = price column name in base_cpinfo/priceModifyDetail,
--- column 2 = its caption (wpfBaseData.cs reads Row[1] and Row[2]).
+-- Sales price types (销售价格种类): column 1 = price column name in base_cpinfo and priceModifyDetail,
+-- column 2 = its caption (wpfBaseData.cs reads Row[1] and Row[2]). The price adjustment bill copies
+-- "select xlID,typeID,hsxs,<every PriceName>" into priceModifyDetail columns 4.. by position, and
+-- login creates priceModifyDetail with lsPrice, pfPrice, hyPrice, so these three rows come first.
 CREATE TABLE [dbo].[base_xsPrice]([PriceID] [int] NOT NULL,[PriceName] [varchar](50) NULL,[PriceShowText] [varchar](50) NULL,CONSTRAINT [PK_base_xsPrice] PRIMARY KEY CLUSTERED([PriceID] ASC)) ON [PRIMARY]
+GO
+insert into base_xsPrice(PriceID,PriceName,PriceShowText) values (1,'lsPrice','零售价')
+insert into base_xsPrice(PriceID,PriceName,PriceShowText) values (2,'pfPrice','批发价')
+insert into base_xsPrice(PriceID,PriceName,PriceShowText) values (3,'hyPrice','会员价')
 GO
 -- Regions (片区信息)
 CREATE TABLE [dbo].[base_pqinfo]([pqID] [int] NOT NULL,[pqName] [varchar](50) NULL,CONSTRAINT [PK_base_pqinfo] PRIMARY KEY CLUSTERED([pqID] ASC)) ON [PRIMARY]
@@ -26,16 +32,21 @@ GO
 -- Settlement methods (结算方式)
 CREATE TABLE [dbo].[base_jsway]([jsID] [int] NOT NULL,[jsName] [varchar](50) NULL,CONSTRAINT [PK_base_jsway] PRIMARY KEY CLUSTERED([jsID] ASC)) ON [PRIMARY]
 GO
--- Dealers (经销商信息): pqID = region (report filters c.pqID / f.pqID), PriceID = base_xsPrice row.
-CREATE TABLE [dbo].[base_jxsinfo]([jxsID] [int] NOT NULL,[jxsName] [varchar](50) NULL,[pqID] [int] NULL,[PriceID] [int] NULL,CONSTRAINT [PK_base_jxsinfo] PRIMARY KEY CLUSTERED([jxsID] ASC)) ON [PRIMARY]
+-- Dealers (经销商信息): pqID = region (report filters c.pqID / f.pqID), PriceID = base_xsPrice row
+-- (the sales bill reads it with Convert.ToInt32 to pick the price column).
+CREATE TABLE [dbo].[base_jxsinfo]([jxsID] [int] NOT NULL,[jxsName] [varchar](50) NULL,[pqID] [int] NULL,[PriceID] [int] NOT NULL,CONSTRAINT [PK_base_jxsinfo] PRIMARY KEY CLUSTERED([jxsID] ASC)) ON [PRIMARY]
 GO
--- Dealer rebate rates (经销商折扣信息): columns 1-3 are jxsID, cpID, cpName (wpfjxsZGinfo inserts by position).
-CREATE TABLE [dbo].[base_jxsZGinfo]([zgID] [int] IDENTITY(1,1) NOT NULL,[jxsID] [int] NULL,[cpID] [int] NULL,[cpName] [varchar](50) NULL,[cpzg] [float] NULL,[yfzg] [float] NULL,[mothzg] [float] NULL,[yearzg] [float] NULL,CONSTRAINT [PK_base_jxsZGinfo] PRIMARY KEY CLUSTERED([zgID] ASC)) ON [PRIMARY]
+-- Dealer rebate rates (经销商折扣信息): columns 1-3 are jxsID, cpID, cpName (wpfjxsZGinfo inserts only
+-- these, by position). The month and year counts read the rates with Convert.ToDouble, so they
+-- start at 0.
+CREATE TABLE [dbo].[base_jxsZGinfo]([zgID] [int] IDENTITY(1,1) NOT NULL,[jxsID] [int] NULL,[cpID] [int] NULL,[cpName] [varchar](50) NULL,[cpzg] [float] NOT NULL CONSTRAINT [DF_base_jxsZGinfo_cpzg] DEFAULT ((0)),[yfzg] [float] NOT NULL CONSTRAINT [DF_base_jxsZGinfo_yfzg] DEFAULT ((0)),[mothzg] [float] NOT NULL CONSTRAINT [DF_base_jxsZGinfo_mothzg] DEFAULT ((0)),[yearzg] [float] NOT NULL CONSTRAINT [DF_base_jxsZGinfo_yearzg] DEFAULT ((0)),CONSTRAINT [PK_base_jxsZGinfo] PRIMARY KEY CLUSTERED([zgID] ASC)) ON [PRIMARY]
 GO
 -- Sales bills (产品销售): column 0 = bill number, column 1 = dealer. The reversal window copies
 -- columns 1.. in order from the original bill and skips DjDateTime, xsWay, oldxsID, tsay and UserName,
--- so those five stay at the end.
-CREATE TABLE [dbo].[ProductXS]([xsID] [varchar](21) NOT NULL,[jxsID] [int] NULL,[xsyID] [int] NULL,[jsID] [int] NULL,[yfzgbool] [bit] NULL,[tcpsl] [float] NULL,[tcpjs] [float] NULL,[tAmount] [decimal](18, 2) NULL,[tzgAmount] [decimal](18, 2) NULL,[tshAmount] [decimal](18, 2) NULL,[skren] [varchar](50) NULL,[thren] [varchar](50) NULL,[fhren] [varchar](50) NULL,[DjDateTime] [datetime] NULL,[xsWay] [varchar](50) NULL,[oldxsID] [varchar](21) NULL,[tsay] [varchar](200) NULL,[UserName] [varchar](50) NULL,CONSTRAINT [PK_ProductXS] PRIMARY KEY CLUSTERED([xsID] ASC)) ON [PRIMARY]
+-- so those five stay at the end; it reads jxsID, xsyID and jsID with Convert.ToInt32. Until a new bill is
+-- first saved, those three cells hold the picked names (DataEdit.SaveDataMainAdd stores the IDs), so
+-- they are text columns.
+CREATE TABLE [dbo].[ProductXS]([xsID] [varchar](21) NOT NULL,[jxsID] [varchar](50) NOT NULL,[xsyID] [varchar](50) NOT NULL,[jsID] [varchar](50) NOT NULL,[yfzgbool] [bit] NULL,[tcpsl] [float] NULL,[tcpjs] [float] NULL,[tAmount] [decimal](18, 2) NULL,[tzgAmount] [decimal](18, 2) NULL,[tshAmount] [decimal](18, 2) NULL,[skren] [varchar](50) NULL,[thren] [varchar](50) NULL,[fhren] [varchar](50) NULL,[DjDateTime] [datetime] NULL,[xsWay] [varchar](50) NULL,[oldxsID] [varchar](21) NULL,[tsay] [varchar](200) NULL,[UserName] [varchar](50) NULL,CONSTRAINT [PK_ProductXS] PRIMARY KEY CLUSTERED([xsID] ASC)) ON [PRIMARY]
 GO
 -- Sales bill lines: column 0 = line number, 1 = bill number, 2 = cpID, 3 = cpName (read by position).
 CREATE TABLE [dbo].[ProductXSDetail]([DetailID] [int] IDENTITY(1,1) NOT NULL,[xsID] [varchar](21) NULL,[cpID] [int] NULL,[cpName] [varchar](50) NULL,[cpPrice] [decimal](18, 2) NULL,[cpjs] [float] NULL,[cpsl] [float] NULL,[zlcpjs] [float] NULL,[zlcpsl] [float] NULL,[Amount] [decimal](18, 2) NULL,[zgbl] [float] NULL,[zgAmount] [decimal](18, 2) NULL,[ssAmount] [decimal](18, 2) NULL,CONSTRAINT [PK_ProductXSDetail] PRIMARY KEY CLUSTERED([DetailID] ASC)) ON [PRIMARY]
@@ -44,6 +55,57 @@ GO
 ALTER TABLE [dbo].[sys_SetupPublic] ADD [YNModifyTitle] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNModifyTitle] DEFAULT ((0)),[YNAutoMonthOK] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNAutoMonthOK] DEFAULT ((0)),[YNAutoYearOK] [bit] NULL CONSTRAINT [DF_sys_SetupPublic_YNAutoYearOK] DEFAULT ((0))
 GO
 update sys_SetupPublic set YNModifyTitle=0,YNAutoMonthOK=0,YNAutoYearOK=0 where sysStupID=1
+GO
+-- Table settings read before their windows first open (DataEdit.InsertDetail later adds only missing
+-- columns). 综合设置 labels the sys_SetupPublic switches by row order; saving a price type copies the
+-- last row of base_cpinfo (sys_tbSigneDetail) and of priceModifyDetail (sys_tbSigneDetail_Relation).
+insert into sys_tbSigneMain(tbName,tbShowText,showTotalRow,TotalList) values ('sys_SetupPublic','公共设置',0,'')
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,1,'sysStupID','编号','System.Int32',0,'',1,'右对齐',0,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,2,'YNPrintJBRName','打印经办人','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,3,'YNPrintFZRName','打印负责人','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,4,'YNPrintJBRDate','打印经办日期','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,5,'YNPrintFZRDate','打印负责日期','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,6,'YNModifyTitle','允许修改单据标题','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,7,'YNAutoMonthOK','自动月结','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,8,'YNAutoYearOK','自动年结','System.Boolean',0,'',1,'居中',1,0,1,'' from sys_tbSigneMain where tbName='sys_SetupPublic'
+insert into sys_tbSigneMain(tbName,tbShowText,showTotalRow,TotalList) values ('base_cpinfo','产品信息',0,'')
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,1,'cpID','产品编号','System.Int32',0,'',1,'右对齐',0,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,2,'cpName','产品名称','System.String',50,'',1,'左对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,3,'cpPym','拼音简码','System.String',50,'',1,'左对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,4,'xlID','产品系列','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,5,'typeID','产品类型','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,6,'hsxs','换算系数','System.Int32',0,'',1,'右对齐',0,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,7,'lsPrice','零售价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,8,'pfPrice','批发价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneDetail(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbID,9,'hyPrice','会员价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain where tbName='base_cpinfo'
+insert into sys_tbSigneMain_Relation(tbName,tbShowText,showTotalRow,TotalList) values ('priceModifyDetail','价格调整明细',0,'')
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,1,'DetailID','序号','System.Int32',0,'',1,'右对齐',0,0,0,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,2,'priceID','单据编号','System.String',50,'',1,'左对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,3,'cpID','产品编号','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,4,'cpName','产品名称','System.String',50,'',1,'左对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,5,'xlID','产品系列','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,6,'typeID','产品类型','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,7,'hsxs','换算系数','System.Int32',0,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,8,'lsPrice','零售价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,9,'pfPrice','批发价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+insert into sys_tbSigneDetail_Relation(tbID,showXH,fName,fShowName,fDataType,fWS,fJSType,fShowBool,fAlign,fAllowNull,fUnique,fAllowEdit,TotalWay) select tbId,10,'hyPrice','会员价','System.Decimal',2,'',1,'右对齐',1,0,1,'' from sys_tbSigneMain_Relation where tbName='priceModifyDetail'
+GO
+-- Lookups of the sales bill: the dealer, salesman and settlement are picked by name (the bill looks
+-- jxsID up by jxsName, the reversal shows the names) and stored as IDs by DataEdit.SaveDataMainAdd.
+insert into sys_ComboxInput(comID,tbName,ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName,UpdateTime,UserName,DjDateTime) values (1,'ProductXS','jxsID','jxsID','jxsName','base_jxsinfo',getdate(),'',getdate())
+insert into sys_ComboxInput(comID,tbName,ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName,UpdateTime,UserName,DjDateTime) values (2,'ProductXS','xsyID','xsyID','xsyName','base_xsyinfo',getdate(),'',getdate())
+insert into sys_ComboxInput(comID,tbName,ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName,UpdateTime,UserName,DjDateTime) values (3,'ProductXS','jsID','jsID','jsName','base_jsway',getdate(),'',getdate())
+GO
+-- Product pickers (sys_SelectItems.SelectSQL): the bills append " and cpPym like ...", " and cpID=..."
+-- or " and cpName like ..."; the rebate bill appends " and d.jxsID=..." and uses a./d. names. The
+-- first two columns (cpID, cpName) are what the picker returns.
+insert into sys_SelectItems(SelectID,tbName,SelectSQL,UpdateTime,UserName,DjDateTime) values (1,'ProductXSDetail','select cpID as [产品编号],cpName as [产品名称],cpPym as [拼音简码] from base_cpinfo where 1=1',getdate(),'',getdate())
+insert into sys_SelectItems(SelectID,tbName,SelectSQL,UpdateTime,UserName,DjDateTime) values (2,'priceModifyDetail','select cpID as [产品编号],cpName as [产品名称],cpPym as [拼音简码] from base_cpinfo where 1=1',getdate(),'',getdate())
+insert into sys_SelectItems(SelectID,tbName,SelectSQL,UpdateTime,UserName,DjDateTime) values (3,'zgModifyDetail','select d.cpID as [产品编号],d.cpName as [产品名称],a.cpPym as [拼音简码] from base_cpinfo a inner join base_jxsZGinfo d on a.cpID=d.cpID where 1=1',getdate(),'',getdate())
+insert into sys_SelectItems(SelectID,tbName,SelectSQL,UpdateTime,UserName,DjDateTime) values (4,'base_jxsZGinfo','select cpID as [产品编号],cpName as [产品名称],cpPym as [拼音简码] from base_cpinfo',getdate(),'',getdate())
+GO
+-- Pinyin initials of the product name are filled into cpPym (DataEdit.SetupChinesPy).
+insert into sys_FastInput(fastID,tbName,getPymColName,PymColName,UpdateTime,UserName,DjDateTime) values (1,'base_cpinfo','cpName','cpPym',getdate(),'',getdate())
 GO
 -- Menu rows for the windows that only an InstanceName opens (DataName becomes the window's Name).
 -- 1 系统参数: keep 退出系统 last.

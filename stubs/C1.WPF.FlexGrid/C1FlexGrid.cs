@@ -36,6 +36,9 @@ namespace C1.WPF.FlexGrid
         private Dictionary<DataRow, Row> _rowMap = new Dictionary<DataRow, Row>();
         private IEnumerable _itemsSource;
         private DataView _view;
+        // The cell whose edit begins or ends while BeginningEdit, CellEditEnding and CellEditEnded
+        // run; null otherwise.
+        private CellRange _editCell;
         private bool _allowAddNew;
         private bool _autoGenerateColumns = true;
 
@@ -130,6 +133,11 @@ namespace C1.WPF.FlexGrid
                 {
                     GenerateColumns(_view.Table);
                 }
+                else if (value == null && _autoGenerateColumns)
+                {
+                    // No data: the generated columns go as well, and the grid is empty.
+                    _columns.Clear();
+                }
                 _dg.ItemsSource = value;
                 if (_view != null)
                 {
@@ -184,11 +192,19 @@ namespace C1.WPF.FlexGrid
             set { _autoGenerateColumns = value; }
         }
 
-        /// <summary>The current cell (Row, Column, Column2), -1 where there is none.</summary>
+        /// <summary>
+        /// The current cell (Row, Column, Column2), -1 where there is none. While the edit events
+        /// run it is the cell being edited, also when the edit ends because another cell was
+        /// clicked.
+        /// </summary>
         public CellRange Selection
         {
             get
             {
+                if (_editCell != null)
+                {
+                    return _editCell;
+                }
                 int row = -1;
                 int col = -1;
                 DataGridCellInfo cc = _dg.CurrentCell;
@@ -208,9 +224,10 @@ namespace C1.WPF.FlexGrid
 
         public int SelectedIndex
         {
-            get { return _dg.SelectedIndex; }
+            get { return _editCell != null ? _editCell.Row : _dg.SelectedIndex; }
             set
             {
+                _editCell = null;
                 _dg.SelectedIndex = value;
                 if (value >= 0 && value < _dg.Items.Count)
                 {
@@ -222,9 +239,17 @@ namespace C1.WPF.FlexGrid
         /// <summary>The selected item: a DataRowView for a grid bound to a DataView.</summary>
         public object SelectedItem
         {
-            get { return _dg.SelectedItem; }
+            get
+            {
+                if (_editCell != null)
+                {
+                    return _editCell.Row >= 0 && _editCell.Row < _dg.Items.Count ? _dg.Items[_editCell.Row] : null;
+                }
+                return _dg.SelectedItem;
+            }
             set
             {
+                _editCell = null;
                 _dg.SelectedItem = value;
                 int i = value == null ? -1 : _dg.Items.IndexOf(value);
                 if (i >= 0)
@@ -234,7 +259,10 @@ namespace C1.WPF.FlexGrid
             }
         }
 
-        /// <summary>The value of a cell of the shown rows (null for an empty field).</summary>
+        /// <summary>
+        /// The value of a cell of the shown rows: the field as stored (DBNull when empty); null on
+        /// the new-row line. A text written into a typed field is converted ("" gives DBNull).
+        /// </summary>
         public object this[int row, int col]
         {
             get { return _rows[row][col]; }
@@ -250,9 +278,14 @@ namespace C1.WPF.FlexGrid
 
         #region methods
 
-        /// <summary>Makes (row, col) the current cell and scrolls it into view.</summary>
+        /// <summary>
+        /// Ends a cell edit (its value goes to the field), then makes (row, col) the current cell
+        /// and scrolls it into view.
+        /// </summary>
         public void Select(int row, int col)
         {
+            _editCell = null;
+            _dg.CommitEdit(DataGridEditingUnit.Cell, true);
             if (row < 0 || row >= _dg.Items.Count)
             {
                 return;
@@ -378,7 +411,7 @@ namespace C1.WPF.FlexGrid
         {
             foreach (Row r in _rows)
             {
-                if (!r.IsNewRowPlaceholder && r.Visible)
+                if (!r.IsNewRowPlaceholder)
                 {
                     yield return r;
                 }
@@ -479,19 +512,21 @@ namespace C1.WPF.FlexGrid
             SyncRows();
         }
 
-        internal void OnRowChanged(Row row)
+        internal void OnRowHeightChanged(Row row)
         {
-            if (row == _footerRows[0])
-            {
-                RefreshFooter();
-                return;
-            }
             int i = _rows.IndexOf(row);
             DataGridRow dgr = i < 0 || i >= _dg.Items.Count ? null : _dg.ItemContainerGenerator.ContainerFromIndex(i) as DataGridRow;
             if (dgr != null)
             {
-                ApplyRowLayout(dgr, row);
+                dgr.Height = row.Height > 0 ? row.Height : double.NaN;
             }
+        }
+
+        private void OnLoadingRow(object sender, DataGridRowEventArgs e)
+        {
+            int i = e.Row.GetIndex();
+            double h = i >= 0 && i < _rows.Count ? _rows[i].Height : -1;
+            e.Row.Height = h > 0 ? h : double.NaN;
         }
 
         internal void OnUnboundRowChanged(Row row)
@@ -499,21 +534,6 @@ namespace C1.WPF.FlexGrid
             if (row == _footerRows[0])
             {
                 RefreshFooter();
-            }
-        }
-
-        private static void ApplyRowLayout(DataGridRow dgr, Row row)
-        {
-            dgr.Height = row.Height > 0 ? row.Height : double.NaN;
-            dgr.Visibility = row.Visible ? Visibility.Visible : Visibility.Collapsed;
-        }
-
-        private void OnLoadingRow(object sender, DataGridRowEventArgs e)
-        {
-            int i = e.Row.GetIndex();
-            if (i >= 0 && i < _rows.Count)
-            {
-                ApplyRowLayout(e.Row, _rows[i]);
             }
         }
 
@@ -603,15 +623,20 @@ namespace C1.WPF.FlexGrid
 
         private void OnBeginningEdit(object sender, DataGridBeginningEditEventArgs e)
         {
-            int r = RowIndex(e.Row.Item);
-            if (r >= 0 && r < _rows.Count && _rows[r].IsReadOnly)
+            if (BeginningEdit == null)
             {
-                e.Cancel = true;
                 return;
             }
-            if (BeginningEdit != null)
+            CellEditEventArgs args = new CellEditEventArgs(RowIndex(e.Row.Item), ColumnIndex(e.Column));
+            CellRange outer = _editCell;
+            _editCell = new CellRange(args.Row, args.Column);
+            try
             {
-                BeginningEdit(this, new CellEditEventArgs(r, ColumnIndex(e.Column)));
+                BeginningEdit(this, args);
+            }
+            finally
+            {
+                _editCell = outer;
             }
         }
 
@@ -622,20 +647,30 @@ namespace C1.WPF.FlexGrid
                 return;
             }
             CellEditEventArgs args = new CellEditEventArgs(RowIndex(e.Row.Item), ColumnIndex(e.Column));
-            if (CellEditEnding != null)
+            // The inner grid may already have moved its current cell to the clicked one; the
+            // handlers read Selection and SelectedItem as the edited cell.
+            CellRange outer = _editCell;
+            _editCell = new CellRange(args.Row, args.Column);
+            try
             {
-                CellEditEnding(this, args);
+                if (CellEditEnding != null)
+                {
+                    CellEditEnding(this, args);
+                }
+                // The value goes to the field here, so CellEditEnded reads it from the row.
+                FlexBoundColumn fc = e.Column as FlexBoundColumn;
+                if (fc != null && !fc.CommitEditing(e.EditingElement))
+                {
+                    return;
+                }
+                if (CellEditEnded != null)
+                {
+                    CellEditEnded(this, args);
+                }
             }
-            // The value goes to the field here, so CellEditEnded sees it while the edited cell is
-            // still the current one.
-            FlexBoundColumn fc = e.Column as FlexBoundColumn;
-            if (fc != null && !fc.CommitEditing(e.EditingElement))
+            finally
             {
-                return;
-            }
-            if (CellEditEnded != null)
-            {
-                CellEditEnded(this, args);
+                _editCell = outer;
             }
         }
 

@@ -49,8 +49,10 @@ namespace C1.WPF.FlexGrid
                 hs.Setters.Add(new Setter(Control.HorizontalContentAlignmentProperty, _headerAlignment));
                 HeaderStyle = hs;
             }
+            // The drop-down list is read when an edit begins, so a new list (set again before each
+            // edit by some windows) does not rebuild the cells; only having one or not does.
             string key = Owner.ColumnName + "|" + Owner.Format + "|" + Owner.DataType + "|" + Owner.HorizontalAlignment
-                + "|" + Owner.VerticalAlignment + "|" + (Owner.ValueConverter == null ? "" : Owner.ValueConverter.GetHashCode().ToString());
+                + "|" + Owner.VerticalAlignment + "|" + (Owner.ValueConverter != null);
             if (key != _contentKey)
             {
                 _contentKey = key;
@@ -113,8 +115,8 @@ namespace C1.WPF.FlexGrid
             {
                 ComboBox combo = new ComboBox();
                 combo.ItemsSource = list.Values;
-                combo.IsEditable = !list.Exclusive;
-                combo.SetBinding(list.Exclusive ? Selector.SelectedItemProperty : ComboBox.TextProperty, FieldBinding(true));
+                combo.IsEditable = true;
+                combo.SetBinding(ComboBox.TextProperty, FieldBinding(true));
                 return combo;
             }
             TextBox box = new TextBox();
@@ -156,7 +158,7 @@ namespace C1.WPF.FlexGrid
             ComboBox combo = editingElement as ComboBox;
             if (combo != null)
             {
-                if (combo.IsEditable && typed != null)
+                if (typed != null)
                 {
                     combo.Text = typed.Text;
                 }
@@ -178,7 +180,7 @@ namespace C1.WPF.FlexGrid
         private static BindingExpression EditBinding(FrameworkElement el)
         {
             DependencyProperty p = el is TextBox ? TextBox.TextProperty
-                : el is ComboBox ? (((ComboBox)el).IsEditable ? ComboBox.TextProperty : Selector.SelectedItemProperty)
+                : el is ComboBox ? ComboBox.TextProperty
                 : ToggleButton.IsCheckedProperty;
             return BindingOperations.GetBindingExpression(el, p);
         }
@@ -234,11 +236,6 @@ namespace C1.WPF.FlexGrid
                 if (targetType == typeof(bool?) || targetType == typeof(bool))
                 {
                     return value is bool ? (bool?)value : false;
-                }
-                if (targetType == typeof(object))
-                {
-                    // The selected item of an exclusive drop-down: the value's text.
-                    return value == null || value is DBNull ? null : value.ToString();
                 }
                 if (_edit)
                 {

@@ -9,14 +9,12 @@ using System.Windows.Data;
 
 namespace C1.WPF.FlexGrid
 {
-    /// <summary>What rows and columns share.</summary>
+    /// <summary>The base of a column; two windows set HorizontalAlignment through it.</summary>
     public class RowCol
     {
         private bool _visible = true;
         private bool _isReadOnly;
         private HorizontalAlignment _horizontalAlignment = HorizontalAlignment.Left;
-
-        internal C1FlexGrid Grid { get; set; }
 
         public bool Visible
         {
@@ -43,33 +41,51 @@ namespace C1.WPF.FlexGrid
 
     /// <summary>
     /// A grid row. A row of a grid bound to a DataView reads and writes the fields of its
-    /// DataRowView; an unbound row (the footer, or a row not yet added) keeps its own values.
+    /// DataRowView; the footer row keeps its own values.
     /// </summary>
-    public class Row : RowCol
+    public class Row
     {
         private readonly Dictionary<int, object> _values = new Dictionary<int, object>();
         private double _height = -1;
 
-        /// <summary>The bound DataRowView, or null for an unbound row or the new-row line.</summary>
+        internal C1FlexGrid Grid { get; set; }
+
+        /// <summary>The bound DataRowView, or null for the footer or the new-row line.</summary>
         internal DataRowView DataItem { get; set; }
 
         internal bool IsNewRowPlaceholder { get; set; }
+
+        /// <summary>Rows holds only the rows shown (a filter leaves the others out), so always true.</summary>
+        public bool Visible
+        {
+            get { return true; }
+        }
 
         /// <summary>Height in pixels; -1 keeps the grid's default.</summary>
         public double Height
         {
             get { return _height; }
-            set { _height = value; OnChanged(); }
+            set
+            {
+                _height = value;
+                if (Grid != null)
+                {
+                    Grid.OnRowHeightChanged(this);
+                }
+            }
         }
 
+        /// <summary>
+        /// A field of the bound row as it is stored (DBNull for an empty field, so that
+        /// ToString() gives ""); null on the new-row line, which has no data yet.
+        /// </summary>
         public object this[int col]
         {
             get
             {
                 if (DataItem != null)
                 {
-                    object v = DataItem[Grid.Columns[col].ColumnName];
-                    return v is DBNull ? null : v;
+                    return DataItem[Grid.Columns[col].ColumnName];
                 }
                 if (IsNewRowPlaceholder)
                 {
@@ -95,14 +111,6 @@ namespace C1.WPF.FlexGrid
                 }
             }
         }
-
-        internal override void OnChanged()
-        {
-            if (Grid != null)
-            {
-                Grid.OnRowChanged(this);
-            }
-        }
     }
 
     /// <summary>A grid column, shown through an inner DataGrid column.</summary>
@@ -117,12 +125,15 @@ namespace C1.WPF.FlexGrid
         private string _format;
         private IValueConverter _valueConverter;
 
+        internal C1FlexGrid Grid { get; set; }
+
         internal FlexBoundColumn GridColumn { get; set; }
 
+        /// <summary>The field of the DataView this column shows (set when columns are generated).</summary>
         public string ColumnName
         {
             get { return _columnName; }
-            set { _columnName = value; OnChanged(); }
+            internal set { _columnName = value; OnChanged(); }
         }
 
         public string Header
@@ -161,10 +172,11 @@ namespace C1.WPF.FlexGrid
             set { _verticalAlignment = value; OnChanged(); }
         }
 
+        /// <summary>The type of the field (set when columns are generated).</summary>
         public Type DataType
         {
             get { return _dataType; }
-            set { _dataType = value ?? typeof(object); OnChanged(); }
+            internal set { _dataType = value ?? typeof(object); OnChanged(); }
         }
 
         /// <summary>.NET format string used to show the values, e.g. "N2" or "#000".</summary>

@@ -35,19 +35,17 @@ namespace C1.WPF.FlexGrid
     }
 
     /// <summary>
-    /// A list of values for a column: the column then edits through a drop-down of them. With
-    /// exclusive only these values can be chosen, otherwise the text stays editable.
+    /// A list of values for a column: the column then edits through a drop-down of them whose
+    /// text stays editable (every caller passes exclusive false, so only that kind is made).
     /// </summary>
     public class ColumnValueConverter : IValueConverter
     {
         public ColumnValueConverter(string[] values, bool exclusive)
         {
             Values = values ?? new string[0];
-            Exclusive = exclusive;
         }
 
         internal string[] Values { get; private set; }
-        internal bool Exclusive { get; private set; }
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -53,7 +53,8 @@ namespace C1.WPF.FlexGrid
 
         public event EventHandler FilterApplied;
 
-        public C1FlexGrid Owner
+        /// <summary>The grid this filter is attached to.</summary>
+        internal C1FlexGrid Owner
         {
             get { return _owner; }
             set
@@ -229,7 +230,7 @@ namespace C1.WPF.FlexGrid
         public Condition Condition2 { get; private set; }
         public bool AndConditions { get; set; }
 
-        public bool IsActive
+        internal bool IsActive
         {
             get { return Condition1.IsActive || Condition2.IsActive; }
         }

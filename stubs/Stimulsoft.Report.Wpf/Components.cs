@@ -166,11 +166,6 @@ namespace Stimulsoft.Report.Components
             List.Add(component);
         }
 
-        public StiComponent this[int index]
-        {
-            get { return (StiComponent)List[index]; }
-        }
-
         /// <summary>The direct child of that name, or null.</summary>
         public StiComponent this[string name]
         {

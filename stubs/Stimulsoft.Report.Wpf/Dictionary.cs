@@ -29,16 +29,6 @@ namespace Stimulsoft.Report.Dictionary
 
     public class StiSqlDatabase : StiDatabase
     {
-        public StiSqlDatabase()
-        {
-        }
-
-        public StiSqlDatabase(string name, string connectionString)
-        {
-            Name = name;
-            ConnectionString = connectionString;
-        }
-
         public string ConnectionString { get; set; }
     }
 

@@ -24,13 +24,11 @@ namespace Stimulsoft.Base.Drawing
 
     public enum StiBorderSides
     {
-        None,
         All
     }
 
     public enum StiPenStyle
     {
-        None,
         Solid
     }
 

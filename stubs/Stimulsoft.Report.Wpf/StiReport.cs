@@ -48,8 +48,6 @@ namespace Stimulsoft.Report
         // The DataSet given to RegData, shown by the viewer.
         internal DataSet Data { get; private set; }
 
-        // Set by Render/RenderWithWpf; nothing is laid out.
-        internal bool IsRendered { get; private set; }
 
         public void RegData(DataSet dataSet)
         {
@@ -63,12 +61,10 @@ namespace Stimulsoft.Report
 
         public void Render()
         {
-            IsRendered = true;
         }
 
         public void RenderWithWpf()
         {
-            IsRendered = true;
         }
 
         public void Print(bool showPrintDialog)
@@ -132,7 +128,6 @@ namespace Stimulsoft.Report
             Dictionary.DataSources.Clear();
             variables.Clear();
             Data = null;
-            IsRendered = false;
 
             foreach (XElement e in root.Element("Pages").Elements())
                 Pages.Add((StiPage)LoadComponent(e));
