@@ -1980,7 +1980,7 @@ namespace WpfMeltalorNew
         // Pinyin initials of a text: a GB2312 level-1 character (sorted by pinyin) gives the upper
         // case letter of its code range; ASCII letters and digits are kept (letters in upper case);
         // anything else is left out. "张三abc1" gives "ZSABC1".
-        private static string PinyinInitials(string text)
+        internal static string PinyinInitials(string text)
         {
             // First codes (high byte * 256 + low byte) of the initials A..Z; I, U and V start no
             // syllable and share the next start.
@@ -2024,7 +2024,7 @@ namespace WpfMeltalorNew
         // The total of a column's shown values by its TotalWay: 求和 (sum), 计数 (count of filled
         // cells), 平均值 (average, rounded to digits or 2), 最大值, 最小值; null for another way or
         // when no value is a number.
-        private static object ColumnTotal(string way, List<object> values, int digits)
+        internal static object ColumnTotal(string way, List<object> values, int digits)
         {
             if (way == "计数")
             {
@@ -2146,7 +2146,7 @@ namespace WpfMeltalorNew
         // (plain or in [ ]), + - * /, unary signs and parentheses; full-width signs and brackets
         // are read as their ASCII forms. value gives a name's number, or null for an unknown name.
         // Division by zero gives 0. False when the formula cannot be read.
-        private static bool TryEvaluate(string formula, Func<string, decimal?> value, out decimal result)
+        internal static bool TryEvaluate(string formula, Func<string, decimal?> value, out decimal result)
         {
             result = 0;
             string f = (formula ?? "").Trim()
@@ -2311,7 +2311,7 @@ namespace WpfMeltalorNew
 
         // One filter condition as SQL over the column, or null when it is not active or its value
         // does not fit the column's type (the grid leaves such a condition out as well).
-        private static string FilterSql(string column, Type type, Condition c)
+        internal static string FilterSql(string column, Type type, Condition c)
         {
             if (c == null || !c.IsActive)
             {
