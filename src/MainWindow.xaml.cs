@@ -85,7 +85,12 @@ namespace WpfMeltalorNew
             {
                 return true;
             }
-            return reg.ReadRegInfo() == "" && reg.ReadDateDay() >= 0 && reg.ReadDateDay() <= 30;
+            if (reg.ReadRegInfo() != "")
+            {
+                return false;
+            }
+            long days = reg.ReadDateDay();
+            return days >= 0 && days <= 30;
         }
 
         /// <summary>
