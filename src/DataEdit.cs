@@ -1036,6 +1036,14 @@ namespace WpfMeltalorNew
             string list = names.Count == 0 ? "*" : string.Join(",", names.ToArray());
             DataTable dt = QueryTable("select " + list + " from " + BracketName(tbName) + (where ?? ""));
             dt.TableName = tbName;
+            foreach (DataColumn dc in dt.Columns)
+            {
+                // A new row's check box starts unticked, as the windows read it as a bool.
+                if (dc.DataType == typeof(bool))
+                {
+                    dc.DefaultValue = false;
+                }
+            }
             cfg.ItemsSource = dt.DefaultView;
         }
 

@@ -94,12 +94,11 @@ namespace WpfMeltalorNew
                 ds.Clear();
                 strwh = "600|450|250|150";
             }
-            // Each stored value must parse as an integer. Convert.ToInt32 throws on any other
-            // text.
-            w.Width = Convert.ToInt32(strwh.Split('|')[0].ToString());
-            w.Height = Convert.ToInt32(strwh.Split('|')[1].ToString());
-            w.Left = Convert.ToInt32(strwh.Split('|')[2].ToString());
-            w.Top =Convert.ToInt32(strwh.Split('|')[3].ToString());
+            // The values are read back as the doubles SaveXmlFormSizeforWPF writes.
+            w.Width = Convert.ToDouble(strwh.Split('|')[0].ToString());
+            w.Height = Convert.ToDouble(strwh.Split('|')[1].ToString());
+            w.Left = Convert.ToDouble(strwh.Split('|')[2].ToString());
+            w.Top =Convert.ToDouble(strwh.Split('|')[3].ToString());
         }
 
         private bool xmlFileData_bool()

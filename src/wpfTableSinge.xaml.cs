@@ -490,6 +490,8 @@ namespace WpfMeltalorNew
                 }
                 #endregion
                 #region 新增
+                List<DataRow> newRows = new List<DataRow>();
+                List<int> newIds = new List<int>();
                 foreach (DataRowView dr in dv_Insert)//循环调用新增SQL进行新增
                 {
                     string strInsert = "";
@@ -497,8 +499,8 @@ namespace WpfMeltalorNew
                     cmdDB.Parameters.Clear();
                     int i = 1;
                     // tbDetailID is left out of the column list, so the id set by
-                    // cfg_CellEditEnding for a new row is never sent. It only keeps the local
-                    // PrimaryKey unique.
+                    // cfg_CellEditEnding for a new row is never sent. It keeps the local
+                    // PrimaryKey unique until the row gets the id the database gave it.
                     for (i = 1; i < dttbSigne.Columns.Count; i++)
                     {
                         if (i == dttbSigne.Columns.Count - 1)//当最后一列就不用添加逗号了
@@ -576,6 +578,9 @@ namespace WpfMeltalorNew
                         cmdDB.CommandText = "insert into sys_tbSigneDetail(" + strInsert + ") values (" + strADD + ")";
                     }
                     snum = snum + cmdDB.ExecuteNonQuery();
+                    cmdDB.CommandText = "select @@IDENTITY";
+                    newRows.Add(dr.Row);
+                    newIds.Add(Convert.ToInt32(cmdDB.ExecuteScalar()));
                     string ZDSX = dr.Row[5].ToString();
                     int JND = Convert.ToInt32(dr.Row[6].ToString());
                     string str = "";
@@ -637,6 +642,12 @@ namespace WpfMeltalorNew
                     cmdDB.ExecuteNonQuery();
                 }
                 #endregion
+                // The database's ids lie above the local ones, so given last row first none meets
+                // a local id still in use.
+                for (int k = newRows.Count - 1; k >= 0; k--)
+                {
+                    newRows[k][0] = newIds[k];
+                }
                 // Accepting only after both loops keeps every row in its view until all statements
                 // have run. One failure rejects the whole batch in memory, including rows whose
                 // statements already reached the database.

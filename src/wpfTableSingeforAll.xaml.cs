@@ -528,6 +528,8 @@ namespace WpfMeltalorNew
                         myCommand.CommandText = "ALTER TABLE " + QuoteName(_tbName) + " ALTER column " + QuoteName(rv1.Row[3].ToString()) + " " + temp;
                         myCommand.ExecuteNonQuery();
                     }
+                    List<DataRow> newRows = new List<DataRow>();
+                    List<int> newIds = new List<int>();
                     foreach (DataRowView rv in dv_Insert)
                     {
                         DataRowView rv2 = rv;
@@ -621,6 +623,9 @@ namespace WpfMeltalorNew
                         }
                         myCommand.CommandText = "insert into sys_tbSigneDetail(" + SqlInsertInto + ") values (" + SqlInsertValue + ")";
                         ia = ia + myCommand.ExecuteNonQuery();
+                        myCommand.CommandText = "select @@IDENTITY";
+                        newRows.Add(rv.Row);
+                        newIds.Add(Convert.ToInt32(myCommand.ExecuteScalar()));
                         string dt_col = rv2.Row[5].ToString();
                         int fw = Convert.ToInt32(rv2.Row[6].ToString());
                         string temp = "";
@@ -683,6 +688,12 @@ namespace WpfMeltalorNew
                     }
 
 
+                    // New rows take the ids the database gave them, last row first: those ids lie
+                    // above the local ones, so none meets a local id still in use.
+                    for (int k = newRows.Count - 1; k >= 0; k--)
+                    {
+                        newRows[k][0] = newIds[k];
+                    }
                     // This is accepted only after both loops, so a second save does not resend
                     // these rows.
                     dttbSigne.AcceptChanges();

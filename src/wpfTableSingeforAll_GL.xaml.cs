@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Windows;
@@ -467,6 +468,8 @@ namespace WpfMeltalorNew
                 }
                 // Inserts run after all updates, on the same command. That is why its parameters
                 // are cleared for each row.
+                List<DataRow> newRows = new List<DataRow>();
+                List<int> newIds = new List<int>();
                 foreach (DataRowView tbr in dv_Insert)
                 {
                     string tbString1 = "";
@@ -532,6 +535,9 @@ namespace WpfMeltalorNew
                     cmd.CommandText = "insert into " + "sys_tbSigneDetail_Relation" + "(" + tbString1 + ") values (" + tbString2 + ")";
 
                     jlins = jlins + cmd.ExecuteNonQuery();
+                    cmd.CommandText = "select @@IDENTITY";
+                    newRows.Add(tbr.Row);
+                    newIds.Add(Convert.ToInt32(cmd.ExecuteScalar()));
 
 
                     string tbs3 = tbr.Row[5].ToString();
@@ -559,6 +565,12 @@ namespace WpfMeltalorNew
                     // inserted, using the same type mapping as the update path.
                     cmd.CommandText = "ALTER TABLE " + QuoteIdentifier(_tbName) + " add " + QuoteIdentifier(tbr.Row[3].ToString()) + " " + tbsa;
                     cmd.ExecuteNonQuery();
+                }
+                // New rows take the ids the database gave them, last row first: those ids lie
+                // above the local ones, so none meets a local id still in use.
+                for (int k = newRows.Count - 1; k >= 0; k--)
+                {
+                    newRows[k][0] = newIds[k];
                 }
                 // Resetting the row states empties both views, so a second save does not resend
                 // the same rows. This line is reached only when every statement succeeded.
