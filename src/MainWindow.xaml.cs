@@ -112,7 +112,7 @@ namespace WpfMeltalorNew
             {
                 MenuItem item1 = new MenuItem();
                 item1.Header = row1["HeaderText"].ToString();
-                DataTable dt2 = data.QueryTable("select HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=@id and ynUsebool=1 order by ShowXH",
+                DataTable dt2 = data.QueryTable("select MenuID1,HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=@id and ynUsebool=1 order by ShowXH",
                     new SqlParameter("@id", row1["MenuID"]));
                 foreach (DataRow row2 in dt2.Rows)
                 {
@@ -135,8 +135,15 @@ namespace WpfMeltalorNew
 
             if (instanceName.Length > 0)
             {
-                // Items whose DataName is a permission key open for operators only when allowed.
-                if (StartValue.ManageType < 8 && IsQxKey(dataName) && !StartValue.yn_qx_bool(dataName, StartValue.UserID))
+                // Items whose permission key is in sys_User_qxList open for operators only when
+                // allowed. wpfYearMoth registers the two adjustment-bill browse windows as
+                // <DataName>Find; 数据设计 (menu 7), 权限设置 and 权限管理 need 设计功能 (TbSigne).
+                string qxKey = instanceName == "wpfYearMoth" && (dataName == "priceModify" || dataName == "zgModify") ? dataName + "Find" : dataName;
+                if (Convert.ToInt32(row["MenuID1"]) == 7 || dataName == "sys_User_qxSetup" || dataName == "sys_User_qxList")
+                {
+                    qxKey = "TbSigne";
+                }
+                if (StartValue.ManageType < 8 && IsQxKey(qxKey) && !StartValue.yn_qx_bool(qxKey, StartValue.UserID))
                 {
                     NoRightMessage(headerText);
                     return;

@@ -53,7 +53,7 @@ namespace WpfMeltalorNew
             DataEdit ud = new DataEdit();
             if (StartValue.ManageType == 9)
             {
-                if (StartValue.UserName == "devadmin")
+                if (StartValue.UserName == "sysdev")
                 {
                     ud.EditData("Update sys_Manager set ManagePwd='" + ud.MD5Pwd(txtNewPwd.Password.Trim()).Replace("'", "''") + "' where ManageID=" + StartValue.UserID, true);
                 }
