@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Text;
 using WpfMeltalorNew;
 using Xunit;
@@ -11,20 +10,14 @@ namespace WpfMeltalorNew.Tests
     public class DataEditTests
     {
         [Fact]
-        public void MD5Pwd_IsTheDigestAsGbkText()
+        public void MD5Pwd_IsTheDigestOfTheGbkBytesAsGbkText()
         {
-            // The stored form: the 16-byte MD5 digest of the GBK bytes, decoded as GBK text, so it
-            // has at most 16 characters and fits varchar(50).
-            Encoding gbk = Encoding.GetEncoding(936);
-            string expected;
-            using (MD5 md5 = MD5.Create())
-            {
-                expected = gbk.GetString(md5.ComputeHash(gbk.GetBytes("abc123")));
-            }
-            string hash = new DataEdit().MD5Pwd("abc123");
-            Assert.Equal(expected, hash);
+            // MD5 of the GBK bytes of "密码1" is 4377af4706557b8b10ba9f5ebdfbdcaf; the stored form is
+            // those 16 bytes decoded as GBK text, so it fits varchar(50).
+            byte[] digest = { 0x43, 0x77, 0xaf, 0x47, 0x06, 0x55, 0x7b, 0x8b, 0x10, 0xba, 0x9f, 0x5e, 0xbd, 0xfb, 0xdc, 0xaf };
+            string hash = new DataEdit().MD5Pwd("密码1");
+            Assert.Equal(Encoding.GetEncoding(936).GetString(digest), hash);
             Assert.InRange(hash.Length, 1, 16);
-            Assert.NotEqual("abc123", hash);
         }
 
         [Fact]

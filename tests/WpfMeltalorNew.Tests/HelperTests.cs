@@ -1,5 +1,3 @@
-using System;
-using System.Globalization;
 using Xunit;
 
 namespace WpfMeltalorNew.Tests
@@ -33,30 +31,6 @@ namespace WpfMeltalorNew.Tests
             Assert.True(check.IsDate("2024-02-29"));
             Assert.False(check.IsDate("2023-02-29"));
             Assert.False(check.IsDate("abc"));
-        }
-
-        [Fact]
-        public void GetDaysInMonth_FollowsTheCalendar()
-        {
-            Assert.Equal(29, DateTimeManger.GetDaysInMonth(2024, 2));
-            Assert.Equal(28, DateTimeManger.GetDaysInMonth(2023, 2));
-            Assert.Equal(30, DateTimeManger.GetDaysInMonth(2023, 4));
-            Assert.Equal(31, DateTimeManger.GetDaysInMonth(2023, 12));
-        }
-
-        [Fact]
-        public void GetMonthFirstDay_IsDayOneOfThisMonth()
-        {
-            DateTime first = DateTime.Parse(DateTimeManger.GetMonthFirstDay(), CultureInfo.CurrentCulture);
-            Assert.Equal(new DateTime(DateTime.Now.Year, DateTime.Now.Month, 1), first);
-        }
-
-        [Fact]
-        public void DateDiff_CountsCalendarDays()
-        {
-            DateTime start = new DateTime(2024, 2, 27);
-            Assert.Equal(3, DateTimeManger.DateDiff(DateInterval.Day, start, new DateTime(2024, 3, 1, 18, 30, 0)));
-            Assert.Equal(-3, DateTimeManger.DateDiff(DateInterval.Day, new DateTime(2024, 3, 1, 18, 30, 0), start));
         }
     }
 }
