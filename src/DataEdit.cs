@@ -883,8 +883,16 @@ namespace WpfMeltalorNew
                     }
                     break;
                 default:
-                    // Custom reports (tbID 999) and other names: one source, to be written in the
-                    // designer; a real table gives its rows as a start.
+                    // Custom reports (tbID 999) and other names: one source, its SQL the row entered
+                    // for the report in 报表SQL (SqlcommandNo 0), which wpfMyReport's @field
+                    // variables filter; without one, a real table gives its rows as a start.
+                    DataTable sql = QueryTable("select d.SqlCommand,d.GroupByText,d.OrderByText from sys_ReportData1 d inner join sys_ReportData r on d.repID=r.repID " +
+                        "where r.ReportName=@rep and d.SqlcommandNo=0", SqlArg("@rep", repName));
+                    if (sql.Rows.Count > 0)
+                    {
+                        list.Add(ReportSource("DataSource1", sql.Rows[0][0].ToString(), sql.Rows[0][1].ToString(), sql.Rows[0][2].ToString(), false));
+                        break;
+                    }
                     list.Add(ReportSource("DataSource1", CheckExistsTable(tbName) ? "select * from " + BracketName(tbName) : "", "", "", false));
                     break;
             }

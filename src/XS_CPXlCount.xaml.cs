@@ -251,10 +251,8 @@ namespace WpfMeltalorNew
             if (com_cpxlID.SelectedValue != null)
             {
                 dataRow = com_cpxlID.SelectedItem as DataRowView;
-                // The series name is shown under the 产品类型 label, the same label the type window
-                // uses.
                 tb = dataRow["xlName"].ToString();
-                findtext = findtext + "  产品类型:" + tb;
+                findtext = findtext + "  产品系列:" + tb;
             }
             if (com_jsway.SelectedValue != null)
             {

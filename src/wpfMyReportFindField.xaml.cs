@@ -276,14 +276,6 @@ namespace WpfMeltalorNew
             if (!de.diagsult("Delete"))
                 return;
 
-            // Column 6 is read as a boolean flag, and rows with it set are refused. This throws if
-            // the cell is null or its text is not "True"/"False".
-            if (Convert.ToBoolean(cfg[cfg.Selection.Row, 6].ToString()))
-            {
-                MessageBox.Show("系统数据不能删除！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
-                return;
-            }
-
             de = new DataEdit();
             de.DeleteDate(cfg, tbName, "", "");
         }

@@ -217,11 +217,6 @@ namespace WpfMeltalorNew
             DataEdit jdy1 = new DataEdit();
             if (jdy1.diagsult("Delete") == false)
             { return; }
-            // Column 6 flags system rows, which cannot be deleted. Convert.ToBoolean throws unless
-            // the text is "True" or "False".
-            bool lxtb = Convert.ToBoolean((cfg[cfg.Selection.Row, 6]).ToString());
-            if (lxtb)
-            { MessageBox.Show("系统数据不能删除！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk); return; }
             jdy1 = new DataEdit();
             string mytbname = (cfg[cfg.Selection.Row, 4]).ToString();
             // A positive id means the table named in column 4 has a signing setup. Its setup,

@@ -1,6 +1,6 @@
-// Stand-in for the ColorFont font/colour picker controls (font chooser): a small working
-// replacement written from this program's callers. It lists the installed font families,
-// sizes and weights and exposes the current choice as SelectedFont.
+// Plain stand-in for the ColorFont font/colour picker controls (font chooser), written from this
+// program's callers. It lists the installed font families, sizes and the weights that
+// wpfFontAndColor and ReportPrint read, and exposes the current choice as SelectedFont.
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,7 +8,7 @@ using System.Windows.Media;
 
 namespace ColorFont
 {
-    // The font picked in a ColorFontChooser.
+    /// <summary>The font picked in a ColorFontChooser.</summary>
     public class FontInfo
     {
         public FontFamily Family { get; private set; }
@@ -23,8 +23,10 @@ namespace ColorFont
         }
     }
 
-    // Three lists (family, size, weight); the first entries that fit the usual defaults are
-    // selected at start, so SelectedFont always has a value.
+    /// <summary>
+    /// Three lists (family, size, weight); the first entries that fit the usual defaults are
+    /// selected at start, so SelectedFont always has a value.
+    /// </summary>
     public class ColorFontChooser : UserControl
     {
         private readonly ListBox lstFamily = new ListBox();
@@ -42,12 +44,9 @@ namespace ColorFont
             {
                 lstSize.Items.Add(new ListBoxItem { Content = size.ToString(), Tag = size });
             }
-            FontWeight[] weights =
-            {
-                FontWeights.Thin, FontWeights.ExtraLight, FontWeights.Light, FontWeights.Normal,
-                FontWeights.Medium, FontWeights.SemiBold, FontWeights.Bold, FontWeights.ExtraBold,
-                FontWeights.Black
-            };
+            // Only the weights that wpfFontAndColor turns into a style ReportPrint knows: Light and
+            // Normal become Regular, SemiBold and Bold become Bold.
+            FontWeight[] weights = { FontWeights.Light, FontWeights.Normal, FontWeights.SemiBold, FontWeights.Bold };
             foreach (FontWeight weight in weights)
             {
                 lstWeight.Items.Add(new ListBoxItem { Content = weight.ToString(), FontWeight = weight, Tag = weight });
@@ -74,7 +73,7 @@ namespace ColorFont
             Content = grid;
         }
 
-        // The current choice of the three lists.
+        /// <summary>The current choice of the three lists.</summary>
         public FontInfo SelectedFont
         {
             get

@@ -1,7 +1,6 @@
-// Stand-in for the ColorFont font/colour picker controls (colour picker): a small working
-// replacement written from this program's callers. It lists the named colours of
-// System.Windows.Media.Colors as swatches and raises the routed ColorChanged event when one
-// is picked.
+// Plain stand-in for the ColorFont font/colour picker controls (colour picker), written from
+// this program's callers. It lists the named colours of System.Windows.Media.Colors as swatches
+// and raises the routed ColorChanged event when one is picked.
 using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,7 +9,7 @@ using System.Windows.Shapes;
 
 namespace ColorFont
 {
-    // The colour picked in a ColorPicker.
+    /// <summary>The colour picked in a ColorPicker.</summary>
     public class ColorInfo
     {
         public SolidColorBrush Brush { get; private set; }
@@ -21,6 +20,7 @@ namespace ColorFont
         }
     }
 
+    /// <summary>A list of the named colours; picking one raises ColorChanged.</summary>
     public class ColorPicker : UserControl
     {
         public static readonly RoutedEvent ColorChangedEvent = EventManager.RegisterRoutedEvent(
@@ -50,14 +50,14 @@ namespace ColorFont
             Content = cmbColor;
         }
 
-        // Raised when a colour is picked; SelectedColor then holds it.
+        /// <summary>Raised when a colour is picked; SelectedColor then holds it.</summary>
         public event RoutedEventHandler ColorChanged
         {
             add { AddHandler(ColorChangedEvent, value); }
             remove { RemoveHandler(ColorChangedEvent, value); }
         }
 
-        // The last picked colour (null until one is picked).
+        /// <summary>The last picked colour (null until one is picked).</summary>
         public ColorInfo SelectedColor { get; private set; }
 
         private void cmbColor_SelectionChanged(object sender, SelectionChangedEventArgs e)

@@ -1,6 +1,7 @@
-// Stand-in for Stimulsoft Reports (page, bands and texts): a small working replacement written
-// from this program's callers. A plain stand-in: the object model and its own template file
-// format; rendering, printing and the designer are not rebuilt.
+// Plain stand-in for Stimulsoft Reports (page, bands and texts), written from this program's
+// callers: the object model and a template file format of its own. Render fills the SQL sources,
+// the viewer shows the rows with fields and aggregates filled in and Print prints those plain
+// lines; layout and the designer are not rebuilt.
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Printing;
@@ -41,11 +42,14 @@ namespace Stimulsoft.Report.Components
         public double Width { get; set; }
         public double Height { get; set; }
 
-        // Position inside the parent, kept for the template file.
+        /// <summary>
+        /// Position inside the parent, kept for the template file; the lines of the viewer and of
+        /// the print follow it (texts at the same Top make one line, their cells ordered by Left).
+        /// </summary>
         internal double Left { get; set; }
         internal double Top { get; set; }
 
-        // The container this component was added to.
+        /// <summary>The container this component was added to.</summary>
         internal StiContainer Parent { get; set; }
 
         /// <summary>The page the component sits on; a page is its own page.</summary>
@@ -54,7 +58,9 @@ namespace Stimulsoft.Report.Components
             get
             {
                 if (this is StiPage)
+                {
                     return (StiPage)this;
+                }
                 return Parent == null ? null : Parent.Page;
             }
         }
@@ -174,7 +180,9 @@ namespace Stimulsoft.Report.Components
                 foreach (StiComponent c in List)
                 {
                     if (c.Name == name)
+                    {
                         return c;
+                    }
                 }
                 return null;
             }
@@ -211,7 +219,9 @@ namespace Stimulsoft.Report.Components
                 foreach (StiPage p in List)
                 {
                     if (p.Name == name)
+                    {
                         return p;
+                    }
                 }
                 return null;
             }

@@ -1,6 +1,7 @@
-// Stand-in for Stimulsoft Reports (report dictionary): a small working replacement written from
-// this program's callers. A plain stand-in: the object model and its own template file format;
-// rendering, printing and the designer are not rebuilt. No SQL is run here.
+// Plain stand-in for Stimulsoft Reports (report dictionary), written from this program's callers:
+// the object model and a template file format of its own. Render fills the SQL sources, the viewer
+// shows the rows with fields and aggregates filled in and Print prints those plain lines; layout
+// and the designer are not rebuilt.
 using System.Collections;
 
 namespace Stimulsoft.Report.Dictionary
