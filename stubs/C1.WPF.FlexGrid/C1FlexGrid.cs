@@ -501,11 +501,25 @@ namespace C1.WPF.FlexGrid
             _rows.Reset(list);
         }
 
-        /// <summary>Rows.Add on a bound grid: a new DataRow in the view, bound to the given Row.</summary>
+        /// <summary>
+        /// Rows.Add on a bound grid: a new DataRow in the view, bound to the given Row. Such a row
+        /// (a new bill's header, which the program inserts itself and then reloads) stays out of
+        /// the data's changes: what is written into it is accepted at once, so saving the grid's
+        /// changes neither inserts nor updates it.
+        /// </summary>
         internal void AddBoundRow(Row row)
         {
             DataRowView drv = _view.AddNew();
             drv.EndEdit();
+            DataRow added = drv.Row;
+            added.AcceptChanges();
+            added.Table.RowChanged += (sender, e) =>
+            {
+                if (e.Row == added && e.Action == DataRowAction.Change)
+                {
+                    added.AcceptChanges();
+                }
+            };
             row.Grid = this;
             row.DataItem = drv;
             _rowMap[drv.Row] = row;

@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
 using C1.WPF.FlexGrid;
 using Xunit;
 
@@ -38,6 +41,24 @@ namespace WpfMeltalorNew.Tests
             Assert.Equal(0m, result);
             Assert.False(DataEdit.TryEvaluate("数量*金额", value, out result));
             Assert.False(DataEdit.TryEvaluate("数量+", value, out result));
+        }
+
+        [Fact]
+        public void SeededBillFormulas_GiveAmountRebateAndNetInShowOrder()
+        {
+            // The ProductXSDetail formulas shipped in data\slhynew.sql, run in showXH order as
+            // Begin_jsgs runs them, on a line of 10 at 12.5 with a rebate rate of 0.5.
+            Dictionary<string, decimal> line = new Dictionary<string, decimal> { { "cpsl", 10m }, { "cpPrice", 12.5m }, { "zgbl", 0.5m } };
+            string sql = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data", "slhynew.sql"));
+            foreach (Match m in Regex.Matches(sql, @"select tbId,(\d+),'(\w+)','[^']*','[^']*',\d+,'([^']+)',.* where tbName='ProductXSDetail'").Cast<Match>().OrderBy(x => int.Parse(x.Groups[1].Value)))
+            {
+                decimal v;
+                Assert.True(DataEdit.TryEvaluate(m.Groups[3].Value, n => line.ContainsKey(n) ? line[n] : (decimal?)null, out v));
+                line[m.Groups[2].Value] = v;
+            }
+            Assert.Equal(125m, line["Amount"]);
+            Assert.Equal(5m, line["zgAmount"]);
+            Assert.Equal(120m, line["ssAmount"]);
         }
 
         [Fact]
