@@ -53,45 +53,35 @@ namespace WpfMeltalorNew
         /// </summary>
         public void EditData(string sql, bool ynShowError)
         {
-            SqlConnection conn = null;
-            SqlCommand comm = null;
-            try
+            Run(sql, new SqlParameter[0], ynShowError, comm => comm.ExecuteNonQuery());
+        }
+
+        /// <summary>
+        /// 查询数据（可带参数），返回第一个结果集；出错时提示并返回空表
+        /// </summary>
+        public DataTable getTable(string sql, params SqlParameter[] ps)
+        {
+            return Run(sql, ps, true, comm =>
             {
-                conn = new SqlConnection(myConnString());
-                conn.Open();
-                comm = new SqlCommand(sql, conn);
-                comm.CommandType = CommandType.Text;
-                comm.ExecuteNonQuery();
-            }
-            catch (Exception ex)
-            {
-                if (!ynShowError)
+                DataTable dt = new DataTable();
+                using (SqlDataAdapter adapter = new SqlDataAdapter(comm))
                 {
-                    throw;
+                    adapter.Fill(dt);
                 }
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
-            finally
+                return dt;
+            }) ?? new DataTable();
+        }
+
+        /// <summary>
+        /// 返回第一行第一列的文本（可带参数），没有数据、NULL或出错时返回""
+        /// </summary>
+        public string GetAllInfo(string sql, params SqlParameter[] ps)
+        {
+            return Run(sql, ps, true, comm =>
             {
-                if (comm != null) comm.Dispose();
-                if (conn != null) conn.Close();
-            }
-        }
-
-        /// <summary>
-        /// 查询数据，返回第一个结果集；出错时提示并返回空表
-        /// </summary>
-        public DataTable getTable(string sql)
-        {
-            return QueryTable(sql);
-        }
-
-        /// <summary>
-        /// 返回第一行第一列的文本，没有数据时返回""
-        /// </summary>
-        public string GetAllInfo(string sql)
-        {
-            return ScalarText(sql);
+                object value = comm.ExecuteScalar();
+                return value == null || value == DBNull.Value ? "" : value.ToString();
+            }) ?? "";
         }
 
         /// <summary>
@@ -99,7 +89,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool CheckExistsTable(string tbName)
         {
-            string n = ScalarText("select count(*) from INFORMATION_SCHEMA.TABLES where TABLE_NAME=@tb and TABLE_TYPE='BASE TABLE'", SqlArg("@tb", tbName));
+            string n = GetAllInfo("select count(*) from INFORMATION_SCHEMA.TABLES where TABLE_NAME=@tb and TABLE_TYPE='BASE TABLE'", SqlArg("@tb", tbName));
             return n.Length > 0 && Convert.ToInt32(n) > 0;
         }
 
@@ -111,9 +101,9 @@ namespace WpfMeltalorNew
         public DataSet ds(string tbName, string where, bool ynglbool = false)
         {
             DataSet set = new DataSet();
-            DataTable dt = QueryTable("select * from " + BracketName(tbName) + (where ?? ""));
+            DataTable dt = getTable("select * from " + BracketName(tbName) + (where ?? ""));
             dt.TableName = tbName;
-            DataTable combos = QueryTable("select ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb", SqlArg("@tb", tbName));
+            DataTable combos = getTable("select ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb", SqlArg("@tb", tbName));
             foreach (DataRow r in combos.Rows)
             {
                 string field = r[0].ToString().Trim();
@@ -127,7 +117,7 @@ namespace WpfMeltalorNew
                 }
                 // The lookup table is read once and its display text is matched by value text.
                 Dictionary<string, string> lookup = new Dictionary<string, string>();
-                DataTable lt = QueryTable("select " + BracketName(valuePath) + "," + BracketName(displayPath) + " from " + BracketName(table));
+                DataTable lt = getTable("select " + BracketName(valuePath) + "," + BracketName(displayPath) + " from " + BracketName(table));
                 foreach (DataRow lr in lt.Rows)
                 {
                     string key = lr[0].ToString();
@@ -157,75 +147,21 @@ namespace WpfMeltalorNew
         }
 
         /// <summary>
-        /// Runs parameterised SQL; errors are told in a MessageBox.
+        /// Runs parameterised SQL; an error is told in a MessageBox and gives false.
         /// </summary>
-        internal void ExecuteSql(string sql, params SqlParameter[] ps)
+        internal bool ExecuteSql(string sql, params SqlParameter[] ps)
         {
-            SqlConnection conn = null;
-            SqlCommand comm = null;
-            try
+            return Run(sql, ps, true, comm =>
             {
-                conn = new SqlConnection(myConnString());
-                conn.Open();
-                comm = new SqlCommand(sql, conn);
-                comm.CommandType = CommandType.Text;
-                comm.Parameters.AddRange(ps);
                 comm.ExecuteNonQuery();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-            }
-            finally
-            {
-                if (comm != null)
-                {
-                    comm.Parameters.Clear();
-                    comm.Dispose();
-                }
-                if (conn != null) conn.Close();
-            }
+                return true;
+            });
         }
 
-        /// <summary>
-        /// Runs a parameterised query and returns its first result set; on an error it tells it
-        /// in a MessageBox and returns an empty table.
-        /// </summary>
-        internal DataTable QueryTable(string sql, params SqlParameter[] ps)
-        {
-            SqlConnection conn = null;
-            SqlDataAdapter adapter = null;
-            try
-            {
-                conn = new SqlConnection(myConnString());
-                adapter = new SqlDataAdapter(sql, conn);
-                adapter.SelectCommand.Parameters.AddRange(ps);
-                DataSet set = new DataSet();
-                adapter.Fill(set);
-                adapter.SelectCommand.Parameters.Clear();
-                if (set.Tables.Count > 0)
-                {
-                    DataTable dt = set.Tables[0];
-                    set.Tables.Remove(dt);
-                    return dt;
-                }
-                return new DataTable();
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                return new DataTable();
-            }
-            finally
-            {
-                if (adapter != null) adapter.Dispose();
-                if (conn != null) conn.Close();
-            }
-        }
-
-        // The first cell of the query as text; "" for no row or NULL. Errors are told in a
-        // MessageBox and give "".
-        private string ScalarText(string sql, params SqlParameter[] ps)
+        // Runs work on the command of sql and its parameters, over a connection of its own that
+        // is closed in finally. An error is told and gives the default value when ynShowError is
+        // set; otherwise it reaches the caller.
+        private T Run<T>(string sql, SqlParameter[] ps, bool ynShowError, Func<SqlCommand, T> work)
         {
             SqlConnection conn = null;
             SqlCommand comm = null;
@@ -234,15 +170,17 @@ namespace WpfMeltalorNew
                 conn = new SqlConnection(myConnString());
                 conn.Open();
                 comm = new SqlCommand(sql, conn);
-                comm.CommandType = CommandType.Text;
                 comm.Parameters.AddRange(ps);
-                object value = comm.ExecuteScalar();
-                return value == null || value == DBNull.Value ? "" : value.ToString();
+                return work(comm);
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                return "";
+                if (!ynShowError)
+                {
+                    throw;
+                }
+                TellUser(ex.Message);
+                return default(T);
             }
             finally
             {
@@ -251,7 +189,10 @@ namespace WpfMeltalorNew
                     comm.Parameters.Clear();
                     comm.Dispose();
                 }
-                if (conn != null) conn.Close();
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
         }
 
@@ -374,14 +315,14 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            DataTable cols = QueryTable("select COLUMN_NAME,DATA_TYPE,CHARACTER_MAXIMUM_LENGTH,NUMERIC_SCALE,IS_NULLABLE," +
+            DataTable cols = getTable("select COLUMN_NAME,DATA_TYPE,CHARACTER_MAXIMUM_LENGTH,NUMERIC_SCALE,IS_NULLABLE," +
                 "COLUMNPROPERTY(OBJECT_ID(QUOTENAME(TABLE_SCHEMA)+'.'+QUOTENAME(TABLE_NAME)),COLUMN_NAME,'IsIdentity') " +
                 "from INFORMATION_SCHEMA.COLUMNS where TABLE_NAME=@tb order by ORDINAL_POSITION", SqlArg("@tb", tbName));
             if (cols.Rows.Count == 0)
             {
                 return;
             }
-            DataTable have = QueryTable("select fName,showXH from " + detail + " where tbID=@id", SqlArg("@id", tbID));
+            DataTable have = getTable("select fName,showXH from " + detail + " where tbID=@id", SqlArg("@id", tbID));
             List<string> names = new List<string>();
             int showXH = 0;
             foreach (DataRow r in have.Rows)
@@ -475,7 +416,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public int gettbSigne_MainID(string tbName, bool ynglbool = false)
         {
-            string id = ScalarText("select tbID from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
+            string id = GetAllInfo("select tbID from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
             return id.Length == 0 ? 0 : Convert.ToInt32(id);
         }
 
@@ -487,14 +428,14 @@ namespace WpfMeltalorNew
             string key = "";
             foreach (bool rel in new bool[] { true, false })
             {
-                key = ScalarText("select top 1 d.fName from " + SigneDetailName(rel) + " d inner join " + SigneMainName(rel) +
+                key = GetAllInfo("select top 1 d.fName from " + SigneDetailName(rel) + " d inner join " + SigneMainName(rel) +
                     " m on d.tbID=m.tbID where m.tbName=@tb and d.showXH=1", SqlArg("@tb", tbName)).Trim();
                 if (key.Length > 0)
                 {
                     return key;
                 }
             }
-            return ScalarText("select top 1 k.COLUMN_NAME from INFORMATION_SCHEMA.TABLE_CONSTRAINTS t inner join INFORMATION_SCHEMA.KEY_COLUMN_USAGE k " +
+            return GetAllInfo("select top 1 k.COLUMN_NAME from INFORMATION_SCHEMA.TABLE_CONSTRAINTS t inner join INFORMATION_SCHEMA.KEY_COLUMN_USAGE k " +
                 "on t.CONSTRAINT_NAME=k.CONSTRAINT_NAME and t.TABLE_NAME=k.TABLE_NAME " +
                 "where t.TABLE_NAME=@tb and t.CONSTRAINT_TYPE='PRIMARY KEY' order by k.ORDINAL_POSITION", SqlArg("@tb", tbName));
         }
@@ -504,7 +445,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public ArrayList getGlList(string tbMain, string tbDetail)
         {
-            string list = ScalarText("select glList from sys_MainAndDetail where glMainName=@m and glDetailName=@d",
+            string list = GetAllInfo("select glList from sys_MainAndDetail where glMainName=@m and glDetailName=@d",
                 SqlArg("@m", tbMain), SqlArg("@d", tbDetail));
             return SettingItems(list);
         }
@@ -514,7 +455,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public ArrayList getTotalList(string tbName, bool ynglbool)
         {
-            string list = ScalarText("select TotalList from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
+            string list = GetAllInfo("select TotalList from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
             return SettingItems(list);
         }
 
@@ -537,7 +478,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynShowTotalbool(string tbName, bool ynglbool)
         {
-            string v = ScalarText("select showTotalRow from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
+            string v = GetAllInfo("select showTotalRow from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
             return v.Length > 0 && Convert.ToBoolean(v);
         }
 
@@ -546,7 +487,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynAllowNullbool(string col, string tbName, bool ynglbool)
         {
-            string v = ScalarText("select d.fAllowNull from " + SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) +
+            string v = GetAllInfo("select d.fAllowNull from " + SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) +
                 " m on d.tbID=m.tbID where m.tbName=@tb and d.fName=@col", SqlArg("@tb", tbName), SqlArg("@col", col));
             return v.Length == 0 || Convert.ToBoolean(v);
         }
@@ -556,7 +497,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynDetailTb_jsgs(string tbName, bool ynglbool = false)
         {
-            string n = ScalarText("select count(*) from " + SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) +
+            string n = GetAllInfo("select count(*) from " + SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) +
                 " m on d.tbID=m.tbID where m.tbName=@tb and ltrim(rtrim(isnull(d.fJSType,'')))<>''", SqlArg("@tb", tbName));
             return n.Length > 0 && Convert.ToInt32(n) > 0;
         }
@@ -566,7 +507,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynDefaultReportbool(string tbName, bool ynglbool)
         {
-            string v = ScalarText("select ynDefaultReport from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
+            string v = GetAllInfo("select ynDefaultReport from " + SigneMainName(ynglbool) + " where tbName=@tb", SqlArg("@tb", tbName));
             return v.Length == 0 || Convert.ToBoolean(v);
         }
 
@@ -584,7 +525,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public string GetComboxInputColumnName(string tbName, string col)
         {
-            DataTable dt = QueryTable("select SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb and ComboxFieldName=@col",
+            DataTable dt = getTable("select SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb and ComboxFieldName=@col",
                 SqlArg("@tb", tbName), SqlArg("@col", col));
             if (dt.Rows.Count == 0)
             {
@@ -609,7 +550,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public string ReadCompanyInfo(string field)
         {
-            return ScalarText("select top 1 " + BracketName(field) + " from sys_CompanyInfo where ynDefaultbool=1");
+            return GetAllInfo("select top 1 " + BracketName(field) + " from sys_CompanyInfo where ynDefaultbool=1");
         }
 
         #endregion
@@ -621,7 +562,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynReportNamebool(string rep)
         {
-            string n = ScalarText("select count(*) from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
+            string n = GetAllInfo("select count(*) from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
             return n.Length > 0 && Convert.ToInt32(n) > 0;
         }
 
@@ -630,7 +571,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public bool ynFaBubool(string rep)
         {
-            string v = ScalarText("select ynFabubool from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
+            string v = GetAllInfo("select ynFabubool from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
             return v.Length > 0 && Convert.ToBoolean(v);
         }
 
@@ -650,7 +591,7 @@ namespace WpfMeltalorNew
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                TellUser(ex.Message);
                 return;
             }
             bool ynRelation = false;
@@ -681,7 +622,7 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            string repID = ScalarText("select repID from sys_ReportData where ReportName=@rep", SqlArg("@rep", repName));
+            string repID = GetAllInfo("select repID from sys_ReportData where ReportName=@rep", SqlArg("@rep", repName));
             if (repID.Length == 0)
             {
                 return;
@@ -702,7 +643,7 @@ namespace WpfMeltalorNew
         public void ReadAndCrearReportFile(string rep)
         {
             string path = ReportFilePath(rep);
-            DataTable dt = QueryTable("select RepFile,TbName,RepShowText from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
+            DataTable dt = getTable("select RepFile,TbName,RepShowText from sys_ReportData where ReportName=@rep", SqlArg("@rep", rep));
             try
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(path));
@@ -720,7 +661,7 @@ namespace WpfMeltalorNew
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                TellUser(ex.Message);
             }
         }
 
@@ -736,7 +677,7 @@ namespace WpfMeltalorNew
             }
             catch (Exception ex)
             {
-                MessageBox.Show(ex.Message, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+                TellUser(ex.Message);
                 return;
             }
             ExecuteSql("update sys_ReportData set RepFile=@file,UpdateTime=@now,ynFabubool=1 where ReportName=@rep",
@@ -886,7 +827,7 @@ namespace WpfMeltalorNew
                     // Custom reports (tbID 999) and other names: one source, its SQL the row entered
                     // for the report in 报表SQL (SqlcommandNo 0), which wpfMyReport's @field
                     // variables filter; without one, a real table gives its rows as a start.
-                    DataTable sql = QueryTable("select d.SqlCommand,d.GroupByText,d.OrderByText from sys_ReportData1 d inner join sys_ReportData r on d.repID=r.repID " +
+                    DataTable sql = getTable("select d.SqlCommand,d.GroupByText,d.OrderByText from sys_ReportData1 d inner join sys_ReportData r on d.repID=r.repID " +
                         "where r.ReportName=@rep and d.SqlcommandNo=0", SqlArg("@rep", repName));
                     if (sql.Rows.Count > 0)
                     {
@@ -1031,7 +972,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public void loadData(C1FlexGrid cfg, string tbName, string where, bool ynglbool)
         {
-            DataTable cols = QueryTable("select c.COLUMN_NAME from INFORMATION_SCHEMA.COLUMNS c left join " +
+            DataTable cols = getTable("select c.COLUMN_NAME from INFORMATION_SCHEMA.COLUMNS c left join " +
                 "(select d.fName,min(d.showXH) xh from " + SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) +
                 " m on d.tbID=m.tbID where m.tbName=@tb group by d.fName) s on s.fName=c.COLUMN_NAME " +
                 "where c.TABLE_NAME=@tb order by case when s.xh is null then 1 else 0 end,s.xh,c.ORDINAL_POSITION",
@@ -1042,7 +983,7 @@ namespace WpfMeltalorNew
                 names.Add(BracketName(r[0].ToString()));
             }
             string list = names.Count == 0 ? "*" : string.Join(",", names.ToArray());
-            DataTable dt = QueryTable("select " + list + " from " + BracketName(tbName) + (where ?? ""));
+            DataTable dt = getTable("select " + list + " from " + BracketName(tbName) + (where ?? ""));
             dt.TableName = tbName;
             foreach (DataColumn dc in dt.Columns)
             {
@@ -1089,49 +1030,7 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            SqlConnection conn = null;
-            SqlTransaction tran = null;
-            try
-            {
-                conn = new SqlConnection(myConnString());
-                conn.Open();
-                tran = conn.BeginTransaction();
-                long nextKey = 0;
-                foreach (DataRow row in dt.Rows)
-                {
-                    if (row.RowState == DataRowState.Added)
-                    {
-                        if (generateKey && row[key] == DBNull.Value)
-                        {
-                            if (nextKey == 0)
-                            {
-                                nextKey = NextKeyValue(conn, tran, tbName, dt, key);
-                            }
-                            row[key] = Convert.ChangeType(nextKey, dt.Columns[key].DataType, CultureInfo.InvariantCulture);
-                            nextKey++;
-                        }
-                        InsertRow(conn, tran, tbName, row, identity, key);
-                    }
-                    else if (row.RowState == DataRowState.Modified)
-                    {
-                        UpdateRow(conn, tran, tbName, row, identity, key);
-                    }
-                }
-                tran.Commit();
-                tran = null;
-                dt.AcceptChanges();
-            }
-            catch (Exception ex)
-            {
-                RollBack(tran);
-                TellUser(ex.Message);
-                return;
-            }
-            finally
-            {
-                if (conn != null) conn.Close();
-            }
-            if (ynShowMessage)
+            if (WriteRows(tbName, dt, key, identity, generateKey, false) && ynShowMessage)
             {
                 TellUser("数据保存成功！");
             }
@@ -1149,7 +1048,7 @@ namespace WpfMeltalorNew
                 return;
             }
             HashSet<string> identity = IdentityColumns(tbMain);
-            DataTable combos = QueryTable("select ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb",
+            DataTable combos = getTable("select ComboxFieldName,SelectedValuePath,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb",
                 SqlArg("@tb", tbMain));
             List<string> names = new List<string>();
             List<string> marks = new List<string>();
@@ -1180,7 +1079,7 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            if (RunCommand("insert into " + BracketName(tbMain) + "(" + string.Join(",", names.ToArray()) + ") values (" + string.Join(",", marks.ToArray()) + ")", ps.ToArray())
+            if (ExecuteSql("insert into " + BracketName(tbMain) + "(" + string.Join(",", names.ToArray()) + ") values (" + string.Join(",", marks.ToArray()) + ")", ps.ToArray())
                 && view != null && view.Count > 0)
             {
                 // The row is in the table now, so a later SaveData does not insert it again.
@@ -1201,7 +1100,15 @@ namespace WpfMeltalorNew
             DataTable dt = view.Table;
             string key = KeyColumn(tbDetail, dt);
             HashSet<string> identity = IdentityColumns(tbDetail);
-            bool generateKey = key.Length > 0 && !identity.Contains(key) && IsIntegerType(dt.Columns[key].DataType);
+            WriteRows(tbDetail, dt, key, identity, key.Length > 0 && !identity.Contains(key) && IsIntegerType(dt.Columns[key].DataType), true);
+        }
+
+        // Writes the rows of dt in one transaction. With allNew every row that is not deleted is
+        // inserted, each under a new key when generateKey is set (the rows may be copies of
+        // another bill's rows); otherwise added rows are inserted (a missing key gets a new one)
+        // and changed rows updated. An error is told, nothing is written and false is given.
+        private bool WriteRows(string tbName, DataTable dt, string key, HashSet<string> identity, bool generateKey, bool allNew)
+        {
             SqlConnection conn = null;
             SqlTransaction tran = null;
             try
@@ -1212,34 +1119,41 @@ namespace WpfMeltalorNew
                 long nextKey = 0;
                 foreach (DataRow row in dt.Rows)
                 {
-                    if (row.RowState == DataRowState.Deleted)
+                    if (row.RowState == DataRowState.Added || (allNew && row.RowState != DataRowState.Deleted))
                     {
-                        continue;
-                    }
-                    if (generateKey)
-                    {
-                        // The rows may be copies of another bill's rows, so each one gets a new key.
-                        if (nextKey == 0)
+                        if (generateKey && (allNew || row[key] == DBNull.Value))
                         {
-                            nextKey = NextKeyValue(conn, tran, tbDetail, null, key);
+                            if (nextKey == 0)
+                            {
+                                nextKey = NextKeyValue(conn, tran, tbName, allNew ? null : dt, key);
+                            }
+                            row[key] = Convert.ChangeType(nextKey, dt.Columns[key].DataType, CultureInfo.InvariantCulture);
+                            nextKey++;
                         }
-                        row[key] = Convert.ChangeType(nextKey, dt.Columns[key].DataType, CultureInfo.InvariantCulture);
-                        nextKey++;
+                        InsertRow(conn, tran, tbName, row, identity, key);
                     }
-                    InsertRow(conn, tran, tbDetail, row, identity, key);
+                    else if (row.RowState == DataRowState.Modified)
+                    {
+                        UpdateRow(conn, tran, tbName, row, identity, key);
+                    }
                 }
                 tran.Commit();
                 tran = null;
                 dt.AcceptChanges();
+                return true;
             }
             catch (Exception ex)
             {
                 RollBack(tran);
                 TellUser(ex.Message);
+                return false;
             }
             finally
             {
-                if (conn != null) conn.Close();
+                if (conn != null)
+                {
+                    conn.Close();
+                }
             }
         }
 
@@ -1400,7 +1314,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public void ShowSelectInputText(C1FlexGrid cfg, string tbName)
         {
-            DataTable combos = QueryTable("select ComboxFieldName,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb",
+            DataTable combos = getTable("select ComboxFieldName,DisplayMemberPath,SelectedTableName from sys_ComboxInput where tbName=@tb",
                 SqlArg("@tb", tbName));
             foreach (DataRow r in combos.Rows)
             {
@@ -1411,7 +1325,7 @@ namespace WpfMeltalorNew
                 {
                     continue;
                 }
-                DataTable dt = QueryTable("select " + BracketName(display) + " from " + BracketName(table) + " where " + BracketName(display) + " is not null");
+                DataTable dt = getTable("select " + BracketName(display) + " from " + BracketName(table) + " where " + BracketName(display) + " is not null");
                 List<string> values = new List<string>();
                 foreach (DataRow v in dt.Rows)
                 {
@@ -1435,7 +1349,7 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            DataTable fast = QueryTable("select getPymColName,PymColName from sys_FastInput where tbName=@tb", SqlArg("@tb", tbName));
+            DataTable fast = getTable("select getPymColName,PymColName from sys_FastInput where tbName=@tb", SqlArg("@tb", tbName));
             foreach (DataRow r in fast.Rows)
             {
                 Column source = cfg.Columns[r[0].ToString().Trim()];
@@ -1540,27 +1454,7 @@ namespace WpfMeltalorNew
         /// </summary>
         public string GetFilterSQLText(C1FlexGrid cfg)
         {
-            C1FlexGridFilter filter = C1FlexGridFilterService.GetFlexGridFilter(cfg);
-            if (filter == null)
-            {
-                return "";
-            }
-            List<string> parts = new List<string>();
-            foreach (ColumnFilter cf in filter.ColumnFilters)
-            {
-                if (!cf.IsActive || cf.Column == null)
-                {
-                    continue;
-                }
-                Column c = cf.Column;
-                string c1 = FilterSql(c.ColumnName, c.DataType, cf.ConditionFilter.Condition1);
-                string c2 = FilterSql(c.ColumnName, c.DataType, cf.ConditionFilter.Condition2);
-                string part = JoinConditions(c1, c2, cf.ConditionFilter.AndConditions ? " and " : " or ", true);
-                if (part != null)
-                {
-                    parts.Add(part);
-                }
-            }
+            List<string> parts = FilterParts(cfg, true);
             return parts.Count == 0 ? "" : " where " + string.Join(" and ", parts.ToArray());
         }
 
@@ -1569,12 +1463,19 @@ namespace WpfMeltalorNew
         /// </summary>
         public string GetFilterFindText(C1FlexGrid cfg)
         {
+            return string.Join("；", FilterParts(cfg, false).ToArray());
+        }
+
+        // The active conditions of the grid's filter, a column's two joined by and / or: as SQL
+        // (FilterSql) or as words with the column header (FilterText).
+        private static List<string> FilterParts(C1FlexGrid cfg, bool sql)
+        {
+            List<string> parts = new List<string>();
             C1FlexGridFilter filter = C1FlexGridFilterService.GetFlexGridFilter(cfg);
             if (filter == null)
             {
-                return "";
+                return parts;
             }
-            List<string> parts = new List<string>();
             foreach (ColumnFilter cf in filter.ColumnFilters)
             {
                 if (!cf.IsActive || cf.Column == null)
@@ -1583,15 +1484,16 @@ namespace WpfMeltalorNew
                 }
                 Column c = cf.Column;
                 string header = string.IsNullOrEmpty(c.Header) ? c.ColumnName : c.Header;
-                string c1 = FilterText(header, c.DataType, cf.ConditionFilter.Condition1);
-                string c2 = FilterText(header, c.DataType, cf.ConditionFilter.Condition2);
-                string part = JoinConditions(c1, c2, cf.ConditionFilter.AndConditions ? " 并且 " : " 或者 ", false);
+                string c1 = sql ? FilterSql(c.ColumnName, c.DataType, cf.ConditionFilter.Condition1) : FilterText(header, c.DataType, cf.ConditionFilter.Condition1);
+                string c2 = sql ? FilterSql(c.ColumnName, c.DataType, cf.ConditionFilter.Condition2) : FilterText(header, c.DataType, cf.ConditionFilter.Condition2);
+                string join = cf.ConditionFilter.AndConditions ? (sql ? " and " : " 并且 ") : (sql ? " or " : " 或者 ");
+                string part = JoinConditions(c1, c2, join, sql);
                 if (part != null)
                 {
                     parts.Add(part);
                 }
             }
-            return string.Join("；", parts.ToArray());
+            return parts;
         }
 
         #endregion
@@ -1601,7 +1503,7 @@ namespace WpfMeltalorNew
         // The settings rows of tbName in showXH order, from the _Relation pair when ynglbool is set.
         private DataTable GridSettings(string tbName, bool ynglbool)
         {
-            return QueryTable("select d.showXH,d.fName,d.fShowName,d.fDataType,d.fWS,d.fJSType,d.fShowBool,d.fAlign,d.fAllowNull,d.fUnique,d.fAllowEdit,d.TotalWay from " +
+            return getTable("select d.showXH,d.fName,d.fShowName,d.fDataType,d.fWS,d.fJSType,d.fShowBool,d.fAlign,d.fAllowNull,d.fUnique,d.fAllowEdit,d.TotalWay from " +
                 SigneDetailName(ynglbool) + " d inner join " + SigneMainName(ynglbool) + " m on d.tbID=m.tbID where m.tbName=@tb order by d.showXH",
                 SqlArg("@tb", tbName));
         }
@@ -1659,7 +1561,7 @@ namespace WpfMeltalorNew
         private HashSet<string> IdentityColumns(string tbName)
         {
             HashSet<string> names = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
-            DataTable dt = QueryTable("select name from sys.columns where object_id=OBJECT_ID(QUOTENAME(@tb)) and is_identity=1", SqlArg("@tb", tbName));
+            DataTable dt = getTable("select name from sys.columns where object_id=OBJECT_ID(QUOTENAME(@tb)) and is_identity=1", SqlArg("@tb", tbName));
             foreach (DataRow r in dt.Rows)
             {
                 names.Add(r[0].ToString());
@@ -1853,7 +1755,7 @@ namespace WpfMeltalorNew
                             sql += " and " + BracketName(key) + "<>@key";
                             ps.Add(FieldParam("@key", row[key, DataRowVersion.Original], dt.Columns[key].DataType));
                         }
-                        DataTable n = QueryTable(sql, ps.ToArray());
+                        DataTable n = getTable(sql, ps.ToArray());
                         if (n.Rows.Count > 0 && Convert.ToInt32(n.Rows[0][0], CultureInfo.InvariantCulture) > 0)
                         {
                             TellUser("【" + header + "】的内容“" + row[name] + "”已经存在，不能重复，请修改后继续！");
@@ -1879,7 +1781,7 @@ namespace WpfMeltalorNew
                 {
                     continue;
                 }
-                DataTable dt = QueryTable("select top 1 " + BracketName(valuePath) + " from " + BracketName(table) + " where " + BracketName(displayPath) + "=@t",
+                DataTable dt = getTable("select top 1 " + BracketName(valuePath) + " from " + BracketName(table) + " where " + BracketName(displayPath) + "=@t",
                     SqlArg("@t", text));
                 if (dt.Rows.Count > 0 && dt.Rows[0][0] != DBNull.Value)
                 {
@@ -1916,7 +1818,7 @@ namespace WpfMeltalorNew
                     sql += " and " + BracketName(mainKey) + "=@main";
                     ps.Add(SqlArg("@main", mainValue));
                 }
-                if (!RunCommand(sql, ps.ToArray()))
+                if (!ExecuteSql(sql, ps.ToArray()))
                 {
                     return false;
                 }
@@ -1929,40 +1831,9 @@ namespace WpfMeltalorNew
             return true;
         }
 
-        // Runs one statement; an error is told and gives false.
-        private bool RunCommand(string sql, SqlParameter[] ps)
-        {
-            SqlConnection conn = null;
-            SqlCommand comm = null;
-            try
-            {
-                conn = new SqlConnection(myConnString());
-                conn.Open();
-                comm = new SqlCommand(sql, conn);
-                comm.CommandType = CommandType.Text;
-                comm.Parameters.AddRange(ps);
-                comm.ExecuteNonQuery();
-                return true;
-            }
-            catch (Exception ex)
-            {
-                TellUser(ex.Message);
-                return false;
-            }
-            finally
-            {
-                if (comm != null)
-                {
-                    comm.Parameters.Clear();
-                    comm.Dispose();
-                }
-                if (conn != null) conn.Close();
-            }
-        }
-
         private static void TellUser(string text)
         {
-            System.Windows.Forms.MessageBox.Show(text, "信息提示", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
+            MessageBox.Show(text, "信息提示", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
         }
 
         private static int IntOf(object v)
@@ -2386,7 +2257,7 @@ namespace WpfMeltalorNew
                     literal = ((IFormattable)v).ToString(v is double || v is float ? "R" : null, CultureInfo.InvariantCulture);
                     break;
             }
-            return name + SqlOperator(c.Operator) + literal;
+            return name + OperatorText(c.Operator)[0] + literal;
         }
 
         // One filter condition as text for the print header, e.g. "单价大于等于12.5"; null as FilterSql.
@@ -2418,29 +2289,7 @@ namespace WpfMeltalorNew
             {
                 text = Convert.ToString(v, CultureInfo.CurrentCulture);
             }
-            string word;
-            switch (c.Operator)
-            {
-                case ConditionOperator.NotEquals:
-                    word = "不等于";
-                    break;
-                case ConditionOperator.GreaterThan:
-                    word = "大于";
-                    break;
-                case ConditionOperator.GreaterThanOrEqualTo:
-                    word = "大于等于";
-                    break;
-                case ConditionOperator.LessThan:
-                    word = "小于";
-                    break;
-                case ConditionOperator.LessThanOrEqualTo:
-                    word = "小于等于";
-                    break;
-                default:
-                    word = "等于";
-                    break;
-            }
-            return header + word + text;
+            return header + OperatorText(c.Operator)[1] + text;
         }
 
         // A filter parameter as a value of the column's type (a text is read in the current
@@ -2478,22 +2327,23 @@ namespace WpfMeltalorNew
             }
         }
 
-        private static string SqlOperator(ConditionOperator op)
+        // A comparison as SQL and in words; Equals (and any other) is "=", 等于.
+        private static string[] OperatorText(ConditionOperator op)
         {
             switch (op)
             {
                 case ConditionOperator.NotEquals:
-                    return "<>";
+                    return new string[] { "<>", "不等于" };
                 case ConditionOperator.GreaterThan:
-                    return ">";
+                    return new string[] { ">", "大于" };
                 case ConditionOperator.GreaterThanOrEqualTo:
-                    return ">=";
+                    return new string[] { ">=", "大于等于" };
                 case ConditionOperator.LessThan:
-                    return "<";
+                    return new string[] { "<", "小于" };
                 case ConditionOperator.LessThanOrEqualTo:
-                    return "<=";
+                    return new string[] { "<=", "小于等于" };
                 default:
-                    return "=";
+                    return new string[] { "=", "等于" };
             }
         }
 

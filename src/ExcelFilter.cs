@@ -60,7 +60,7 @@ namespace WpfMeltalorNew.ExcelExport
         // pair); the table name when neither has one.
         private static string TableHeading(string tbname)
         {
-            DataTable dt = new DataEdit().QueryTable(
+            DataTable dt = new DataEdit().getTable(
                 "select tbShowText from sys_tbSigneMain where tbName=@tb union all select tbShowText from sys_tbSigneMain_Relation where tbName=@tb",
                 new SqlParameter("@tb", tbname));
             foreach (DataRow r in dt.Rows)

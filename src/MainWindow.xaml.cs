@@ -112,7 +112,7 @@ namespace WpfMeltalorNew
             {
                 MenuItem item1 = new MenuItem();
                 item1.Header = row1["HeaderText"].ToString();
-                DataTable dt2 = data.QueryTable("select MenuID1,HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=@id and ynUsebool=1 order by ShowXH",
+                DataTable dt2 = data.getTable("select MenuID1,HeaderText2,DataName,InstanceName from sys_Menu2 where MenuID1=@id and ynUsebool=1 order by ShowXH",
                     new SqlParameter("@id", row1["MenuID"]));
                 foreach (DataRow row2 in dt2.Rows)
                 {
@@ -190,7 +190,7 @@ namespace WpfMeltalorNew
         /// </summary>
         private bool IsQxKey(string dataName)
         {
-            return new DataEdit().QueryTable("select xmName from sys_User_qxList where xmName=@name",
+            return new DataEdit().getTable("select xmName from sys_User_qxList where xmName=@name",
                 new SqlParameter("@name", dataName)).Rows.Count > 0;
         }
 

@@ -247,16 +247,6 @@ namespace C1.WPF.FlexGrid
                 }
                 return _dg.SelectedItem;
             }
-            set
-            {
-                _editCell = null;
-                _dg.SelectedItem = value;
-                int i = value == null ? -1 : _dg.Items.IndexOf(value);
-                if (i >= 0)
-                {
-                    MoveCurrentCell(i, Selection.Column);
-                }
-            }
         }
 
         /// <summary>
