@@ -827,17 +827,20 @@ namespace WpfMeltalorNew
                     // Custom reports (tbID 999) and other names: one source, its SQL the row entered
                     // for the report in 报表SQL (SqlcommandNo 0), which wpfMyReport's @field
                     // variables filter; without one, a real table gives its rows as a start.
-                    DataTable sql = getTable("select d.SqlCommand,d.GroupByText,d.OrderByText from sys_ReportData1 d inner join sys_ReportData r on d.repID=r.repID " +
-                        "where r.ReportName=@rep and d.SqlcommandNo=0", SqlArg("@rep", repName));
-                    if (sql.Rows.Count > 0)
-                    {
-                        list.Add(ReportSource("DataSource1", sql.Rows[0][0].ToString(), sql.Rows[0][1].ToString(), sql.Rows[0][2].ToString(), false));
-                        break;
-                    }
-                    list.Add(ReportSource("DataSource1", CheckExistsTable(tbName) ? "select * from " + BracketName(tbName) : "", "", "", false));
+                    list.Add(ReportSource("DataSource1", CustomReportSql(repName) ?? (CheckExistsTable(tbName) ? "select * from " + BracketName(tbName) : ""), "", "", false));
                     break;
             }
             return list;
+        }
+
+        /// <summary>
+        /// 自定义报表的SQL：报表SQL(sys_ReportData1)里这张报表SqlcommandNo为0的一行，连同分组和排序；没有时为null
+        /// </summary>
+        internal string CustomReportSql(string repName)
+        {
+            DataTable sql = getTable("select d.SqlCommand,d.GroupByText,d.OrderByText from sys_ReportData1 d inner join sys_ReportData r on d.repID=r.repID " +
+                "where r.ReportName=@rep and d.SqlcommandNo=0", SqlArg("@rep", repName));
+            return sql.Rows.Count == 0 ? null : (sql.Rows[0][0] + " " + sql.Rows[0][1] + " " + sql.Rows[0][2]).Trim();
         }
 
         private static string[] JoinFields(string[] first, string[] second)

@@ -203,6 +203,13 @@ namespace WpfMeltalorNew
             // The viewer is detached before the report is recompiled and rendered again.
             stiView.Report = null;
             getfindSql();         //取查询值的模块
+            // The report designer is not rebuilt, so the report's row in 报表SQL, which is entered
+            // after its template was first written, gives its query.
+            string mySql = de.CustomReportSql(tbName);
+            if (mySql != null)
+            {
+                ((StiSqlSource)rep.Dictionary.DataSources[0]).SqlCommand = mySql;
+            }
             ((StiSqlDatabase)rep.Dictionary.Databases[0]).ConnectionString = de.myConnString();           //使用这种方式直接使用了报表数据库连接配置
             ((StiText)((StiPageHeaderBand)rep.Pages["Page1"].Components["PageHeaderBand1"]).Components["txtFind"]).Text = getfindText();
             ((StiText)((StiPageHeaderBand)rep.Pages["Page1"].Components["PageHeaderBand1"]).Components["txtTitle"]).Text = de.ReadCompanyInfo("CompanyName") + Title;
