@@ -782,7 +782,7 @@ namespace WpfMeltalorNew
                         "xsID|单据编号", "DjDateTime|日期", "jxsName|经销商", "xsWay|销售方式", "UserName|制单人"));
                     list.Add(ReportSource("XS_DetailLines", "select a.xsID,b.cpID,b.cpName,b.cpsl,b.cpjs,b.cpPrice,b.ssAmount" + xs +
                         " left join base_jxsinfo c on a.jxsID=c.jxsID where 1=1", "", "order by a.xsID,b.cpID", true,
-                        "cpID|产品编号", "cpName|产品名称", "cpsl|数量", "cpjs|件数", "cpPrice|单价", "ssAmount|金额"));
+                        "xsID|单据编号", "cpID|产品编号", "cpName|产品名称", "cpsl|数量", "cpjs|件数", "cpPrice|单价", "ssAmount|金额"));
                     break;
                 case "XS_PQCount":
                     {
@@ -792,8 +792,8 @@ namespace WpfMeltalorNew
                             JoinFields(new string[] { "pqName|片区" }, sumFields)));
                         list.Add(ReportSource("XS_PQCountJxs", "select f.pqID,a.jxsID,f.jxsName," + sums + pq, "group by f.pqID,a.jxsID,f.jxsName", "order by f.pqID,a.jxsID", true,
                             JoinFields(new string[] { "jxsName|经销商" }, sumFields)));
-                        list.Add(ReportSource("XS_PQCountCp", "select f.pqID,b.cpID,b.cpName," + sums + pq, "group by f.pqID,b.cpID,b.cpName", "order by f.pqID,b.cpID", true,
-                            JoinFields(new string[] { "cpName|产品名称" }, sumFields)));
+                        list.Add(ReportSource("XS_PQCountCp", "select f.pqID,g.pqName,b.cpID,b.cpName," + sums + pq, "group by f.pqID,g.pqName,b.cpID,b.cpName", "order by f.pqID,b.cpID", true,
+                            JoinFields(new string[] { "pqName|片区", "cpName|产品名称" }, sumFields)));
                     }
                     break;
                 case "XS_CPTypeCount":
@@ -819,15 +819,14 @@ namespace WpfMeltalorNew
                         string xsy = xs + " left join base_jxsinfo f on a.jxsID=f.jxsID left join base_xsyinfo s on a.xsyID=s.xsyID where 1=1";
                         list.Add(ReportSource("XS_XSYCount", "select a.xsyID,s.xsyName," + sums + xsy, "group by a.xsyID,s.xsyName", "order by a.xsyID", true,
                             JoinFields(new string[] { "xsyName|销售员" }, sumFields)));
-                        list.Add(ReportSource("XS_XSYCountCp", "select a.xsyID,b.cpID,b.cpName," + sums + xsy, "group by a.xsyID,b.cpID,b.cpName", "order by a.xsyID,b.cpID", true,
-                            JoinFields(new string[] { "cpName|产品名称" }, sumFields)));
+                        list.Add(ReportSource("XS_XSYCountCp", "select a.xsyID,s.xsyName,b.cpID,b.cpName," + sums + xsy, "group by a.xsyID,s.xsyName,b.cpID,b.cpName", "order by a.xsyID,b.cpID", true,
+                            JoinFields(new string[] { "xsyName|销售员", "cpName|产品名称" }, sumFields)));
                     }
                     break;
                 default:
-                    // Custom reports (tbID 999) and other names: one source, its SQL the row entered
-                    // for the report in 报表SQL (SqlcommandNo 0), which wpfMyReport's @field
-                    // variables filter; without one, a real table gives its rows as a start.
-                    list.Add(ReportSource("DataSource1", CustomReportSql(repName) ?? (CheckExistsTable(tbName) ? "select * from " + BracketName(tbName) : ""), "", "", false));
+                    // Custom reports (tbID 999) and other names: one source; a real table gives its
+                    // rows as a start, and wpfMyReport's 查询 sets the 报表SQL row as its query.
+                    list.Add(ReportSource("DataSource1", CheckExistsTable(tbName) ? "select * from " + BracketName(tbName) : "", "", "", false));
                     break;
             }
             return list;

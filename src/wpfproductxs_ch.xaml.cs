@@ -507,7 +507,7 @@ namespace WpfMeltalorNew
 
         private void getMainText()
         {
-            if (cfg.Rows.Count > 1)
+            if (cfg.Rows.Count > 0)
             {
                 DataEdit dt = new DataEdit();
                 System.Collections.ArrayList Glarr = dt.getGlList(tbNameMain, tbName);
