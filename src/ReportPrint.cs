@@ -139,12 +139,12 @@ namespace WpfMeltalorNew
                 }
                 else if (fontstr.Split(',').Length == 2)
                 {
-                    // Two entries are either "Italic, Underline" or taken as Bold with Underline.
-                    // A "Bold, Italic" value also lands on Bold with Underline.
+                    // Two entries other than "Italic, Underline" are parsed as the saved style
+                    // pair, such as "Bold, Italic".
                     if (fontstr == "Italic, Underline")
                         pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        pHeaderText.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -243,7 +243,7 @@ namespace WpfMeltalorNew
                 if (titlefontstr == "Italic, Underline")
                     Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Italic |FontStyle.Underline);
                 else
-                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Bold | FontStyle.Underline);
+                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, (FontStyle)Enum.Parse(typeof(FontStyle), titlefontstr));
             }
             else
             {
@@ -667,7 +667,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         foottext.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        foottext.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        foottext.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -817,7 +817,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        pHeaderText.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -907,7 +907,7 @@ namespace WpfMeltalorNew
                 if (titlefontstr == "Italic, Underline")
                     Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Italic |FontStyle.Underline);
                 else
-                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Bold | FontStyle.Underline);
+                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, (FontStyle)Enum.Parse(typeof(FontStyle), titlefontstr));
             }
             else
             {
@@ -1314,7 +1314,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         foottext.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        foottext.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        foottext.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -1484,7 +1484,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        pHeaderText.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -1578,7 +1578,7 @@ namespace WpfMeltalorNew
                 if (titlefontstr == "Italic, Underline")
                     Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Italic |FontStyle.Underline);
                 else
-                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Bold | FontStyle.Underline);
+                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, (FontStyle)Enum.Parse(typeof(FontStyle), titlefontstr));
             }
             else
             {
@@ -1944,7 +1944,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         foottext.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        foottext.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        foottext.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -2080,7 +2080,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        pHeaderText.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        pHeaderText.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
@@ -2169,7 +2169,7 @@ namespace WpfMeltalorNew
                 if (titlefontstr == "Italic, Underline")
                     Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Italic |FontStyle.Underline);
                 else
-                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, FontStyle.Bold | FontStyle.Underline);
+                    Mytitle.Font = new Font(titlefontfamily, titlefontSize, (FontStyle)Enum.Parse(typeof(FontStyle), titlefontstr));
             }
             else
             {
@@ -2520,7 +2520,7 @@ namespace WpfMeltalorNew
                     if (fontstr == "Italic, Underline")
                         foottext.Font = new Font(fontfamily, fontSize, FontStyle.Italic | FontStyle.Underline);
                     else
-                        foottext.Font = new Font(fontfamily, fontSize, FontStyle.Bold | FontStyle.Underline);
+                        foottext.Font = new Font(fontfamily, fontSize, (FontStyle)Enum.Parse(typeof(FontStyle), fontstr));
                 }
                 else
                 {
