@@ -124,8 +124,8 @@ namespace WpfMeltalorNew
             }
             repID = Convert.ToInt32(myDataEdit.GetAllInfo("select repID from sys_ReportData where ReportName='" + ReportName + "'"));
 
-            // Only a published report is loaded; otherwise rep stays empty and a later search will
-            // fail when it reaches the data sources.
+            // Only a published report is loaded; otherwise rep stays empty and a later search only
+            // repeats the notice below.
             if (myDataEdit.ynFaBubool(ReportName))
             {
                 if (File.Exists(FaburepPath))
@@ -141,14 +141,13 @@ namespace WpfMeltalorNew
                         File.Delete(FaburepPath);
                         myDataEdit.ReadAndCrearReportFile(ReportName);
                     }
-                    // Loads by a path relative to the working directory, while the existence check
-                    // uses the application base directory; both must resolve to the same place.
-                    rep.Load("data\\" + ReportName + ".mrt");
+                    // Load uses the same BaseDirectory path as the existence and date checks.
+                    rep.Load(FaburepPath);
                 }
                 else
                 {
                     myDataEdit.ReadAndCrearReportFile(ReportName);
-                    rep.Load("data\\" + ReportName + ".mrt");
+                    rep.Load(FaburepPath);
                 }
             }
             else
@@ -164,6 +163,11 @@ namespace WpfMeltalorNew
         /// </summary>
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            if (rep.DataSources.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！", "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
             DataEdit myDataEdit = new DataEdit();
             string simpleCom = myDataEdit.GetAllInfo("select SqlCommand from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=0");
             string jobCom = myDataEdit.GetAllInfo("select SqlCommand from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=1");
@@ -171,7 +175,16 @@ namespace WpfMeltalorNew
             string jobGroup = myDataEdit.GetAllInfo("select GroupByText from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=1");
             string simpleOrder = myDataEdit.GetAllInfo("select OrderByText from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=0");
             string jobOrder = myDataEdit.GetAllInfo("select OrderByText from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=1");
-            string findTxt = getfindSql();
+            string findTxt;
+            try
+            {
+                findTxt = getfindSql();
+            }
+            catch (FormatException)
+            {
+                MessageBox.Show("日期格式不正确！", "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
             //合成新的查询语句
             string scomnow = simpleCom + findTxt + " " + simpleGroup + " " + simpleOrder;
             string jcomnow = jobCom + findTxt + " " + jobGroup + " " + jobOrder;
