@@ -187,13 +187,13 @@ namespace WpfMeltalorNew
                             de.ReadAndCrearReportFile(rptN);
                         }
                         //加载报表
-                        rep.Load(@"data\" + rptN + ".mrt");
+                        rep.Load(s);
                     }
                     else
                     {
                         //重新读取表并加载
                         de.ReadAndCrearReportFile(rptN);
-                        rep.Load(@"data\" + rptN + ".mrt");
+                        rep.Load(s);
                     }
                 }
                 else
@@ -216,6 +216,11 @@ namespace WpfMeltalorNew
         /// </summary>
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            if (rep.DataSources.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！","提示",MessageBoxButton.OK,MessageBoxImage.Asterisk);
+                return;
+            }
             DataEdit de = new DataEdit();
             //获取当前报表对应的主报表中所有设计数据-带参数的总数据显示
             string mainSql = de.GetAllInfo("select SqlCommand from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=0");
