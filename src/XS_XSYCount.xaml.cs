@@ -131,27 +131,29 @@ namespace WpfMeltalorNew
                         File.Delete(reportfilepath);
                         de.ReadAndCrearReportFile(reportName);
                     }
-                    // The path given to Load is relative, so it resolves against the working
-                    // directory, while the existence and date checks use BaseDirectory. The two
-                    // only line up when the program starts from its own folder.
-                    rep.Load("data\\" + reportName + ".mrt");
+                    // Load uses the same BaseDirectory path as the existence and date checks.
+                    rep.Load(reportfilepath);
                 }
                 else
                 {  //没有文件，新建文件
                     de.ReadAndCrearReportFile(reportName);
-                    rep.Load("data\\" + reportName + ".mrt");
+                    rep.Load(reportfilepath);
                 }
             }
             else
             {
-                // When the report is unpublished, rep stays empty. A later search then fails at
-                // the DataSources and Pages casts.
+                // When the report is unpublished, rep stays empty, and a later search is refused.
                 MessageBox.Show("用户自定报表还未发布，请联系管理员！","提示",MessageBoxButton.OK,MessageBoxImage.Asterisk);
             }
         }
         //查找按钮
         private void btnFind_Click(object sender, RoutedEventArgs e)
         {
+            if (rep.DataSources.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！","提示",MessageBoxButton.OK,MessageBoxImage.Asterisk);
+                return;
+            }
             DataEdit de = new DataEdit();
             // Query number 0 feeds DataSources[0] and number 1 feeds DataSources[1]. The ds1 and
             // ds2 names are crossed against those numbers, so follow the SqlcommandNo values and
