@@ -49,7 +49,8 @@ namespace WpfMeltalorNew
                         // The yearly rate comes from the dealer-and-product rate table. The
                         // commission is this rate times the quantity sl, not times the amount. For
                         // example, a rate of 0.5 on 200 units gives a zgAmount of 100.
-                        double zgbl=Convert.ToDouble(mydata.GetAllInfo("select yearzg from base_jxsZGinfo where jxsID=" + jxsid +" and cpID=" + cpid));
+                        string zgstr = mydata.GetAllInfo("select yearzg from base_jxsZGinfo where jxsID=" + jxsid +" and cpID=" + cpid);
+                        double zgbl = zgstr.Trim().Length == 0 ? 0 : Convert.ToDouble(zgstr);
                         // The product is worked out in double and only then converted, so a
                         // decimal rate loses precision before the conversion.
                         decimal zgAmount = Convert.ToDecimal(zgbl * sl);
@@ -73,7 +74,8 @@ namespace WpfMeltalorNew
                         string cpName = dt.Rows[i][3].ToString();
                         double sl = Convert.ToDouble(dt.Rows[i][4].ToString());
                         decimal amount = Convert.ToDecimal(dt.Rows[i][5].ToString());
-                        double zgbl = Convert.ToDouble(mydata.GetAllInfo("select yearzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid));
+                        string zgstr = mydata.GetAllInfo("select yearzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid);
+                        double zgbl = zgstr.Trim().Length == 0 ? 0 : Convert.ToDouble(zgstr);
                         decimal zgAmount = Convert.ToDecimal(zgbl * sl);
                         // Inserts or updates per year, dealer and product. This keeps one
                         // YearMainDetail row for each such group, however often the count is
@@ -287,7 +289,8 @@ namespace WpfMeltalorNew
                             decimal amount = Convert.ToDecimal(dt.Rows[j][3].ToString());
                             // The monthly rate uses mothzg, and the yearly calculation uses
                             // yearzg. The commission is again rate times quantity.
-                            double zgbl = Convert.ToDouble(mydata.GetAllInfo("select mothzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid));
+                            string zgstr = mydata.GetAllInfo("select mothzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid);
+                            double zgbl = zgstr.Trim().Length == 0 ? 0 : Convert.ToDouble(zgstr);
                             decimal zgamount = Convert.ToDecimal(zgbl * sl);
                             // This is a plain insert with no existence check. It is reached only
                             // when MonthMainDetail is empty.
@@ -337,7 +340,8 @@ namespace WpfMeltalorNew
                             string cpname = dt.Rows[j][1].ToString();
                             double sl = Convert.ToDouble(dt.Rows[j][2].ToString());
                             decimal amount = Convert.ToDecimal(dt.Rows[j][3].ToString());
-                            double zgbl = Convert.ToDouble(mydata.GetAllInfo("select mothzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid));
+                            string zgstr = mydata.GetAllInfo("select mothzg from base_jxsZGinfo where jxsID=" + jxsid + " and cpID=" + cpid);
+                            double zgbl = zgstr.Trim().Length == 0 ? 0 : Convert.ToDouble(zgstr);
                             decimal zgamount = Convert.ToDecimal(zgbl * sl);
                             if (ynCpinfoDetail(year,mothid,jxsid,cpid)==true)
                             {
