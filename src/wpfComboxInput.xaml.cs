@@ -338,8 +338,8 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            // ynRelationBool is set by the last click on cfgLeftTop (false) or cfgLeftBottom
-            // (true), and the source grid read here depends on it.
+            // ynRelationBool is set by the last click on cfgLeftTop (false) or a filled
+            // cfgLeftBottom (true), and the source grid read here depends on it.
             if (ynRelationBool)
             {
              // Editing any cell writes column 1 of the row from column 1 of the source grid
@@ -464,11 +464,11 @@ namespace WpfMeltalorNew
 
         private void cfgLeftBottom_Click(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            ynRelationBool = true;
-            // Nothing is loaded when the relation grid has no rows, but ynRelationBool is still
-            // set to true.
+            // Nothing is loaded when the relation grid has no rows, and ynRelationBool is then
+            // left as it was.
             if (cfgLeftBottom.Rows.Count > 0)
             {
+                ynRelationBool = true;
                 DataEdit data = new DataEdit();
                 int mID = data.gettbSigne_MainID(cfgLeftBottom[cfgLeftBottom.Selection.Row, 1].ToString(), true);
                 DataTable ds = new DataTable();
@@ -490,6 +490,7 @@ namespace WpfMeltalorNew
         {
             try
             {
+                string fName = tbFieldList.SelectedItem.ToString().Split('|')[0].ToString();
                 if (ynRelationBool)
                 {
                     // Column 5 is filled with column 1 of the source grid clicked last, so the
@@ -505,7 +506,7 @@ namespace WpfMeltalorNew
                 // sys_tbSigneDetail); an entry like "Code|编号" stores "Code". A null SelectedItem
                 // or missing Selection.Row throws and is reported by the catch as "no item
                 // selected".
-                cfg[cfg.Selection.Row, 3] = tbFieldList.SelectedItem.ToString().Split('|')[0].ToString();
+                cfg[cfg.Selection.Row, 3] = fName;
             }
             catch
             {
@@ -517,6 +518,7 @@ namespace WpfMeltalorNew
         {
             try
             {
+                string fName = tbFieldList.SelectedItem.ToString().Split('|')[0].ToString();
                 if (ynRelationBool)
                 {
                     cfg[cfg.Selection.Row,5] = cfgLeftBottom[cfgLeftBottom.Selection.Row, 1].ToString();
@@ -527,7 +529,7 @@ namespace WpfMeltalorNew
                 }
                 // Column 4 takes the fName half of the entry, as column 3 does, so the shown field
                 // is stored by its field name and not by its display text.
-                cfg[cfg.Selection.Row, 4] = tbFieldList.SelectedItem.ToString().Split('|')[0].ToString();
+                cfg[cfg.Selection.Row, 4] = fName;
             }
             catch
             {
