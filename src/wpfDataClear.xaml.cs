@@ -64,7 +64,7 @@ namespace WpfMeltalorNew
                     bt.Margin = mg;
                     // Linked groups get a trailing '+' on the label. bt_Click relies on that last
                     // character alone to tell a group from a single table.
-                    if (Convert.ToBoolean(add.Rows[i][2].ToString()))
+                    if (add.Rows[i][2] != DBNull.Value && Convert.ToBoolean(add.Rows[i][2].ToString()))
                     {                      
                         bt.Content = add.Rows[i][1].ToString() + "+";
 
