@@ -252,9 +252,10 @@ namespace WpfMeltalorNew
             {
                 return;
             }
-            // Column 6 holds the system flag as text that must parse as a boolean. Rows flagged
-            // true are refused before anything is deleted.
-            bool iss = Convert.ToBoolean(cfg[cfg.Selection.Row, 6].ToString());
+            // Column 6 holds the system flag as text that must parse as a boolean, and an empty
+            // cell counts as false. Rows flagged true are refused before anything is deleted.
+            string issText = Convert.ToString(cfg[cfg.Selection.Row, 6]);
+            bool iss = issText.Trim().Length > 0 && Convert.ToBoolean(issText);
             if (iss)
             {
                 MessageBox.Show("系统数据不能删除！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
