@@ -157,13 +157,13 @@ namespace WpfMeltalorNew
                         File.Delete(sFile);      //删除指定路径文件
                         de.ReadAndCrearReportFile(sTitle);
                     }
-                    rep.Load(@"data\" + sTitle + ".mrt");
+                    rep.Load(sFile);
                 }
                 else
                 {
                     //文件不存在，重新生成
                     de.ReadAndCrearReportFile(sTitle);      //根据表名到数据库加载文件信息重新生成
-                    rep.Load(@"data\" + sTitle + ".mrt");
+                    rep.Load(sFile);
                 }
             }
             else
@@ -200,6 +200,11 @@ namespace WpfMeltalorNew
             }
             //------
             DataEdit de = new DataEdit();
+            if (rep.Dictionary.Databases.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
             // The viewer is detached before the report is recompiled and rendered again.
             stiView.Report = null;
             getfindSql();         //取查询值的模块
