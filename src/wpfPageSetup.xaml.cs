@@ -374,7 +374,7 @@ namespace WpfMeltalorNew
         private void ShowFirstData()
         {
             CBCust.IsChecked = false;
-            RBO.IsChecked = false;
+            RBO.IsChecked = true;
             txtLeft.Text = "20";
             txtRight.Text = "20";
             txtTop.Text = "20";
@@ -425,7 +425,7 @@ namespace WpfMeltalorNew
                         foreach (System.Drawing.Printing.PaperSize OnePaper in PageDefaultsetting.PrinterSettings.PaperSizes)
                         {
                             // Papers are matched by display name, and the first match wins.
-                            if (OnePaper.PaperName == comPrint.SelectedItem.ToString())
+                            if (comPrint.SelectedItem != null && OnePaper.PaperName == comPrint.SelectedItem.ToString())
                             {
                                 if (RBO.IsChecked == true)
                                 {
@@ -581,10 +581,9 @@ namespace WpfMeltalorNew
                 else
                 {
                     // Both boxes are parsed, so the preview follows whichever box changed.
-                    if (loadover == true)
+                    if (loadover == true && double.TryParse(txtHeight.Text.Trim(), out iy))
                     {
                         ix = Convert.ToDouble(txtWidth.Text.Trim());
-                        iy = Convert.ToDouble(txtHeight.Text.Trim());
 
                         getImage(ix, iy);
                     }
@@ -614,9 +613,8 @@ namespace WpfMeltalorNew
                 }
                 else
                 {
-                    if (loadover == true)
+                    if (loadover == true && double.TryParse(txtWidth.Text.Trim(), out ix))
                     {
-                        ix = Convert.ToDouble(txtWidth.Text.Trim());
                         iy = Convert.ToDouble(txtHeight.Text.Trim());
 
                         getImage(ix, iy);
