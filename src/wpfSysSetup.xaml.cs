@@ -120,9 +120,8 @@ namespace WpfMeltalorNew
                     "',CompanyRepresentatives='" + SqlText(this.txt_CompanyRepresentatives.Text.Trim()) + "',CompanyTel='" +
                     SqlText(this.txt_CompanyTel.Text.Trim()) + "'," +
                     "CompanyWeb='" + SqlText(this.txt_CompanyWeb.Text.Trim()) + "',CompanyZip='" + SqlText(this.txt_CompanyZip.Text.Trim()) + "',cwManage='" + SqlText(this.txt_cwManage.Text.Trim());
-                // Writes the row with CompanyID=1, while the form was filled from the row with
-                // ynDefaultbool=1.
-                sql = sql + "' where CompanyID=1";
+                // Writes the row with ynDefaultbool=1, the same row the form was filled from.
+                sql = sql + "' where ynDefaultbool=1";
                 data.EditData(sql, true);
 
                 // The administrator's name is only written when the user list loaded at least one
