@@ -143,8 +143,8 @@ namespace WpfMeltalorNew
         /// <summary>
         /// Makes sure the operator has one setup row per master permission, then rebuilds the
         /// checkbox list from the operator's rows. With no rows, the whole master list is copied.
-        /// With fewer rows, only the missing tail is copied. With an equal count, the rows are only
-        /// loaded.
+        /// With fewer rows, only the missing tail is copied. With an equal or greater count, the
+        /// rows are only loaded.
         /// </summary>
         private void updateuserinfo(int ygid)
         {
@@ -199,7 +199,7 @@ namespace WpfMeltalorNew
                         this.chk_list.Items.Add(ch);
                     }
                 }
-                else if (qxzs == qxshuju)
+                else
                 {
                     tb = new DataTable();
                     tb = det.getTable("select xmName,xmShowName,ynbool from sys_User_qxSetup where UserID=" + ygid + " order by qxid");
