@@ -334,6 +334,7 @@ namespace WpfMeltalorNew
             try
             {
                 connDB.Open();
+                cmdDB.Transaction = connDB.BeginTransaction();
                 #region 修改
 
                 foreach (DataRowView dr in dv_Update)//循环调用修改SQL进行修改
@@ -482,8 +483,8 @@ namespace WpfMeltalorNew
                     }
                     // By save time a rename has already been applied by cfg_CellEditEnded, so the
                     // current fName is the column's real name here. The definition row was updated
-                    // above on the same connection with no transaction, so if this ALTER throws,
-                    // that UPDATE stays in the database while the catch rejects the local changes.
+                    // above in the same transaction, so if this ALTER throws, that UPDATE is rolled
+                    // back and the local changes stay pending.
                     cmdDB.CommandText = "ALTER TABLE " + QuoteName(_tbName) + " ALTER column " + QuoteName(dr.Row[3].ToString()) + " " + strtt;
                     cmdDB.ExecuteNonQuery();
                     strSQLS = "";
@@ -636,8 +637,8 @@ namespace WpfMeltalorNew
                         str = "image NUll";
                     }
                     // The new column gets the type derived from fDataType and fWS, just as for
-                    // updates. The definition row was inserted first, so a failing ADD leaves it
-                    // in place.
+                    // updates. The definition row was inserted first in the same transaction, so a
+                    // failing ADD rolls it back.
                     cmdDB.CommandText = "ALTER TABLE " + QuoteName(_tbName) + " add " + QuoteName(dr.Row[3].ToString()) + " " + str;
                     cmdDB.ExecuteNonQuery();
                 }
@@ -649,8 +650,9 @@ namespace WpfMeltalorNew
                     newRows[k][0] = newIds[k];
                 }
                 // Accepting only after both loops keeps every row in its view until all statements
-                // have run. One failure rejects the whole batch in memory, including rows whose
-                // statements already reached the database.
+                // have run. One failure rolls back the whole batch in the database and leaves the
+                // local changes pending.
+                cmdDB.Transaction.Commit();
                 dttbSigne.AcceptChanges();
                 if (snum + unum > 0)
                 {
@@ -662,7 +664,10 @@ namespace WpfMeltalorNew
             }
             catch (Exception ex)
             {
-                dttbSigne.RejectChanges();
+                if (cmdDB.Transaction != null && cmdDB.Transaction.Connection != null)
+                {
+                    cmdDB.Transaction.Rollback();
+                }
                 MessageBox.Show("" + ex.Message.ToString() + "", "错误", MessageBoxButton.OK, MessageBoxImage.Error);
             }
             finally
@@ -686,7 +691,7 @@ namespace WpfMeltalorNew
             {
                 if (cfg.Rows.Count == 1)
                     return;
-                if (e.Row == cfg.Rows.Count - 2)
+                if (e.Row == cfg.Rows.Count - 2 && Convert.ToString(cfg[e.Row, 0]) == "")
                 {
                     cfg[e.Row, 0] = Convert.ToInt32(cfg[e.Row - 1, 0].ToString()) + 1;
                     cfg[e.Row, 1] = cfg[e.Row - 1, 1].ToString();
@@ -734,11 +739,11 @@ namespace WpfMeltalorNew
                 try
                 {
                     connDB.Open();
+                    cmdDB.Transaction = connDB.BeginTransaction();
                     if (_ynRelationTablebool)
                     {
-                        // The definition row is deleted before the column is dropped, with no
-                        // transaction. If the DROP fails, the definition is already gone while the
-                        // local row stays.
+                        // The definition row is deleted before the column is dropped, in one
+                        // transaction, so a failing DROP rolls the delete back and the local row stays.
                         cmdDB.CommandText = "delete from sys_tbSigneDetail_Relation where " + dttbSigne.Columns[0].ColumnName.ToString() + "=" + cfg[cfg.Selection.Row, 0].ToString();
                     }
                     else
@@ -749,14 +754,19 @@ namespace WpfMeltalorNew
 
                     cmdDB.CommandText = "ALTER TABLE " + QuoteName(_tbName) + " DROP COLUMN " + QuoteName(cfg[cfg.Selection.Row, 3].ToString());
                     cmdDB.ExecuteNonQuery();
+                    cmdDB.Transaction.Commit();
                     //只确保当前行删除成功后再删除标签行
-                    dttbSigne.Rows.RemoveAt(cfg.Selection.Row);
+                    dttbSigne.Rows.Remove(dttbSigne.Rows.Find(cfg[cfg.Selection.Row, 0]));
                     // Rebinding refreshes the grid after the removal.
                     cfg.ItemsSource = dttbSigne.DefaultView;
                     modifybool = true;
                 }
                 catch (Exception ex)
                 {
+                    if (cmdDB.Transaction != null && cmdDB.Transaction.Connection != null)
+                    {
+                        cmdDB.Transaction.Rollback();
+                    }
                     MessageBox.Show(ex.ToString());
                 }
                 finally
@@ -899,15 +909,16 @@ namespace WpfMeltalorNew
         private void cfg_CellEditEnded(object sender, C1.WPF.FlexGrid.CellEditEventArgs e)
         {
             System.Data.DataRowView dt = this.cfg.SelectedItem as DataRowView;
-            if (dt != null && dt.Row.RowState.ToString() != "Detached")//当选中行属性为"Detached"表示是新插入的数据还未真正提交grid的ItemsSource
+            if (dt != null && dt.Row.RowState.ToString() != "Detached" && dt.Row.HasVersion(DataRowVersion.Original))//当选中行属性为"Detached"表示是新插入的数据还未真正提交grid的ItemsSource
             {
                 if (dt.ToString().Length > 0)
                 {
-                    // Only a change against the Original value, the name the row had when last
-                    // accepted, triggers the rename.
-                    if (dt.Row[dttbSigne.Columns[3].ColumnName.ToString(), DataRowVersion.Original].ToString() != dt.Row[3].ToString())
+                    // Only an edit of fName (column 3) that differs from the name stored in the
+                    // definition row triggers the rename, so a second rename starts from the first.
+                    string oldName = e.Column == 3 ? getTable("select fName from " + (_ynRelationTablebool ? "sys_tbSigneDetail_Relation" : "sys_tbSigneDetail") + " where tbDetailID=" + Convert.ToInt32(cfg[cfg.Selection.Row, 0].ToString())).Rows[0][0].ToString() : dt.Row[3].ToString();
+                    if (oldName != dt.Row[3].ToString())
                     {
-                        string mysqlStr = "EXECUTE sp_rename N'dbo." + QuoteText(_tbName) + "." + QuoteText(dt.Row[dttbSigne.Columns[3].ColumnName.ToString(), DataRowVersion.Original].ToString()) + "', N'" + QuoteText(dt.Row[3].ToString()) + "', 'COLUMN'";
+                        string mysqlStr = "EXECUTE sp_rename N'dbo." + QuoteText(_tbName) + "." + QuoteText(oldName) + "', N'" + QuoteText(dt.Row[3].ToString()) + "', 'COLUMN'";
                         DataEdit dbEdit = new DataEdit();
                         dbEdit.EditData(mysqlStr, true);
                         // The definition is updated by the id of the selected row, while the new
