@@ -259,8 +259,9 @@ namespace WpfMeltalorNew
                     for (int j = 0; j < dttemp.Columns.Count; j++)
                     {
                         // Every value is copied as a string, and the DataTable converts it to the
-                        // column's type. A DBNull becomes "" here.
-                        dr[dttemp.Columns[j].ColumnName.ToString()] = dttemp.Rows[i][dttemp.Columns[j].ColumnName.ToString()].ToString();
+                        // column's type. A DBNull becomes "" in text columns and stays DBNull in
+                        // the others.
+                        dr[dttemp.Columns[j].ColumnName.ToString()] = dttemp.Rows[i].IsNull(j) && dttbSigne.Columns[dttemp.Columns[j].ColumnName.ToString()].DataType != typeof(System.String) ? (object)DBNull.Value : dttemp.Rows[i][dttemp.Columns[j].ColumnName.ToString()].ToString();
                     }
                     dttbSigne.Rows.Add(dr);
                 }
@@ -374,6 +375,7 @@ namespace WpfMeltalorNew
                 try
                 {
                     myConn.Open();
+                    myCommand.Transaction = myConn.BeginTransaction();
                     foreach (DataRowView rv in dv_Update)
                     {
                         DataRowView rv1 = rv;
@@ -696,6 +698,7 @@ namespace WpfMeltalorNew
                     }
                     // This is accepted only after both loops, so a second save does not resend
                     // these rows.
+                    myCommand.Transaction.Commit();
                     dttbSigne.AcceptChanges();
                     if (ia + ib > 0)
                     {
@@ -710,9 +713,12 @@ namespace WpfMeltalorNew
                 }
                 catch (Exception err)
                 {
-                    // On any failure every pending grid edit is discarded. Statements that already
-                    // ran are not undone, because no transaction is used.
-                    dttbSigne.RejectChanges();
+                    // On any failure the statements that already ran are rolled back, and the
+                    // pending grid edits stay for another save.
+                    if (myCommand.Transaction != null && myCommand.Transaction.Connection != null)
+                    {
+                        myCommand.Transaction.Rollback();
+                    }
                     MessageBox.Show(err.Message.ToString(), "错误", MessageBoxButton.OK, MessageBoxImage.Error);
                 }
                 finally
@@ -839,12 +845,17 @@ namespace WpfMeltalorNew
                 else
                 {
                     // Rows.Count - 2 is the last real row, just above the add-new placeholder. A
-                    // row entered there is numbered one past the row above it and inherits that
-                    // row's table id.
-                    if (cfg.Selection.Row == cfg.Rows.Count - 2)
+                    // row entered there without an id is numbered one past the row above it and
+                    // inherits that row's table id; a table's first row gets 1 and the chosen table.
+                    if (cfg.Selection.Row == cfg.Rows.Count - 2 && Convert.ToString(cfg[e.Row, 0]) == "" && e.Row > 0)
                     {
                         cfg[e.Row, 0] = Convert.ToInt32(cfg[e.Row - 1, 0].ToString()) + 1;
                         cfg[e.Row, 1] = cfg[e.Row - 1, 1].ToString();
+                    }
+                    else if (cfg.Selection.Row == cfg.Rows.Count - 2 && Convert.ToString(cfg[e.Row, 0]) == "")
+                    {
+                        cfg[e.Row, 0] = 1;
+                        cfg[e.Row, 1] = toolStripComboBox1.SelectedValue.ToString();
                     }
                 }
             }
@@ -889,13 +900,15 @@ namespace WpfMeltalorNew
                 try
                 {
                     myConn.Open();
+                    myCommand.Transaction = myConn.BeginTransaction();
                     // The definition row is deleted first, then the physical column is dropped,
-                    // and the local row is removed only after both succeed.
+                    // in one transaction, and the local row is removed only after both succeed.
                     myCommand.CommandText = "delete from sys_tbSigneDetail where " + dttbSigne.Columns[0].ColumnName.ToString() + "=" + cfg[cfg.Selection.Row, 0].ToString() + "";
                     myCommand.ExecuteNonQuery();
                     myCommand.CommandText = "ALTER TABLE " + QuoteName(_tbName) + " DROP COLUMN " + QuoteName(cfg[cfg.Selection.Row, 3].ToString()) + "";
                     myCommand.ExecuteNonQuery();
-                    dttbSigne.Rows.RemoveAt(cfg.Selection.Row);
+                    myCommand.Transaction.Commit();
+                    dttbSigne.Rows.Remove(dttbSigne.Rows.Find(cfg[cfg.Selection.Row, 0]));
                     // The source is re-bound so that the grid reflects the removed row.
                     cfg.ItemsSource = dttbSigne.DefaultView;
                     modifybool = true;
@@ -903,6 +916,10 @@ namespace WpfMeltalorNew
                 }
                 catch (Exception err)
                 {
+                    if (myCommand.Transaction != null && myCommand.Transaction.Connection != null)
+                    {
+                        myCommand.Transaction.Rollback();
+                    }
                     MessageBox.Show(err.ToString());
                 }
                 finally
@@ -1056,17 +1073,18 @@ namespace WpfMeltalorNew
                 {
                     if (rv != null && rv.ToString().Length > 0)
                     {
-                        // Only a change to the field name (column 3) triggers the rename and
-                        // retype below. Rows added since the last AcceptChanges have no Original
-                        // version, so reading it throws and the empty catch skips them. Such
-                        // columns are created on save instead.
-                        if (rv.Row[dttbSigne.Columns[3].ColumnName.ToString(), DataRowVersion.Original].ToString() != rv.Row[3].ToString())
+                        // Only a field name (column 3) that differs from the name stored in the
+                        // definition row triggers the rename and retype below. Rows added since the
+                        // last AcceptChanges have no Original version, so reading it throws and the
+                        // empty catch skips them. Such columns are created on save instead.
+                        string oldName = getTable("select fName from sys_tbSigneDetail where tbDetailID=" + Convert.ToInt32(rv.Row[0, DataRowVersion.Original].ToString())).Rows[0][0].ToString();
+                        if (oldName != rv.Row[3].ToString())
                         {
-                            // The grid cell already holds the new field name, so the Original row
-                            // version supplies the physical column's old name for sp_rename.
+                            // The grid cell already holds the new field name, so the stored name
+                            // is the physical column's old name for sp_rename.
                             // Quotes are doubled because both names are embedded as N'...'
                             // literals.
-                            string editstr = "EXECUTE sp_rename N'" + ("dbo." + _tbName + "." + rv.Row[dttbSigne.Columns[3].ColumnName.ToString(), DataRowVersion.Original]).Replace("'", "''") + "', N'" + rv.Row[3].ToString().Replace("'", "''") + "', 'COLUMN'";
+                            string editstr = "EXECUTE sp_rename N'" + ("dbo." + _tbName + "." + oldName).Replace("'", "''") + "', N'" + rv.Row[3].ToString().Replace("'", "''") + "', 'COLUMN'";
                             DataEdit db = new DataEdit();
                             db.EditData(editstr, true);
                             int tbDetailID = Convert.ToInt32(cfg[cfg.Selection.Row, 0].ToString());
