@@ -342,9 +342,12 @@ namespace WpfMeltalorNew
             cfg.FinishEditing();
             dttbSigne.Rows[0].EndEdit();
             cfg.SelectedIndex = 0;
+            SqlTransaction tran = null;
             try
             {
                 con.Open();
+                tran = con.BeginTransaction();
+                cmd.Transaction = tran;
                 foreach (DataRowView tbr in dv_Update)
                 {
                     string tbString = "";
@@ -572,6 +575,7 @@ namespace WpfMeltalorNew
                 {
                     newRows[k][0] = newIds[k];
                 }
+                tran.Commit();
                 // Resetting the row states empties both views, so a second save does not resend
                 // the same rows. This line is reached only when every statement succeeded.
                 dttbSigne.AcceptChanges();
@@ -581,9 +585,9 @@ namespace WpfMeltalorNew
             }
             catch (Exception ex)
             {
-                // Reverts all edits in the grid to the last accepted state. Rows that were added
-                // are dropped.
-                dttbSigne.RejectChanges();
+                // The statements that already ran are rolled back, and the grid edits stay
+                // pending for another save.
+                if (tran != null && tran.Connection != null) { tran.Rollback(); }
                 MessageBox.Show(ex.Message.ToString(), "错误", MessageBoxButton.OK, MessageBoxImage.Hand);
             }
             finally
@@ -634,8 +638,9 @@ namespace WpfMeltalorNew
         }
 
         /// <summary>
-        /// Gives the row just above the last grid line an ID one higher than the row before it,
-        /// plus the same tbID. For example, if the previous row is 41, this row gets 42. This
+        /// Gives the row just above the last grid line, while it has no ID, an ID one higher than
+        /// the row before it, plus the same tbID. For example, if the previous row is 41, this row
+        /// gets 42; a table's first row gets 1 and the chosen table's tbID. This
         /// satisfies the primary key so the row can be committed. It relies on rows being in key
         /// order.
         /// </summary>
@@ -646,10 +651,15 @@ namespace WpfMeltalorNew
                 // A count of 1 means only the new-row line exists, so there is no previous row to
                 // copy from.
                 if (cfg.Rows.Count == 1) { return; }
-                if (cfg.Selection.Row == cfg.Rows.Count - 2)
+                if (cfg.Selection.Row == cfg.Rows.Count - 2 && Convert.ToString(cfg[e.Row, 0]) == "" && e.Row > 0)
                 {
                     cfg[e.Row, 0] = Convert.ToInt32(cfg[e.Row - 1, 0].ToString()) + 1;
                     cfg[e.Row, 1] = cfg[e.Row - 1, 1].ToString();
+                }
+                else if (cfg.Selection.Row == cfg.Rows.Count - 2 && Convert.ToString(cfg[e.Row, 0]) == "")
+                {
+                    cfg[e.Row, 0] = 1;
+                    cfg[e.Row, 1] = toolStripComboBox1.SelectedValue.ToString();
                 }
             }
             else {
@@ -673,9 +683,12 @@ namespace WpfMeltalorNew
                 SqlCommand cmd = new SqlCommand();
                 cmd.Connection = con;
                 cmd.CommandType = CommandType.Text;
+                SqlTransaction tran = null;
                 try
                 {
                     con.Open();
+                    tran = con.BeginTransaction();
+                    cmd.Transaction = tran;
                     // The definition row is deleted first, then the real column is dropped. The
                     // row is removed from the DataTable only after both statements succeed.
                     cmd.CommandText = "delete from " + "sys_tbSigneDetail_Relation" + " where " + dttbSigne.Columns[0].ColumnName.ToString() + "=" + cfg[cfg.Selection.Row, 0].ToString();
@@ -683,16 +696,17 @@ namespace WpfMeltalorNew
 
                     cmd.CommandText = "ALTER TABLE " + QuoteIdentifier(_tbName) + " DROP COLUMN " + QuoteIdentifier(cfg[cfg.Selection.Row, 3].ToString()) + "";
                     cmd.ExecuteNonQuery();
+                    tran.Commit();
 
-                    // RemoveAt takes the row out of the DataTable entirely, not marking it
-                    // Deleted, so no later save sees it. Using the grid row as the DataTable index
-                    // assumes the grid is not sorted.
-                    dttbSigne.Rows.RemoveAt(cfg.Selection.Row);
+                    // Remove takes the row, found by its key, out of the DataTable entirely, not
+                    // marking it Deleted, so no later save sees it, however the grid is sorted.
+                    dttbSigne.Rows.Remove(dttbSigne.Rows.Find(cfg[cfg.Selection.Row, 0]));
                     cfg.ItemsSource = dttbSigne.DefaultView;
                     modifybool = true;
                 }
                 catch (Exception ex)
                 {
+                    if (tran != null && tran.Connection != null) { tran.Rollback(); }
                     MessageBox.Show(ex.ToString());
                 }
                 finally
@@ -834,18 +848,19 @@ namespace WpfMeltalorNew
                 {
                     if (Drv != null && Drv.ToString().Length > 0)
                     {
-                        // Compares the loaded name with the current one. A newly added row has no
-                        // Original version, so this throws, and new fields are left for save to
-                        // add.
-                        if (Drv.Row[dttbSigne.Columns[3].ColumnName.ToString(), System.Data.DataRowVersion.Original].ToString() != Drv.Row[3].ToString())
+                        // Compares the name stored in the definition row with the current one. A
+                        // newly added row has no Original version, so reading its key throws, and
+                        // new fields are left for save to add.
+                        int key11 = Convert.ToInt32(Drv.Row[dttbSigne.Columns[0].ColumnName.ToString(), System.Data.DataRowVersion.Original].ToString());
+                        string oldName = getTable("select fName from sys_tbSigneDetail_Relation where tbDetailID=" + key11).Rows[0][0].ToString();
+                        if (oldName != Drv.Row[3].ToString())
                         {
                             string zf1 = "EXECUTE sp_rename @objname, @newname, 'COLUMN'";
                             // With 'COLUMN', sp_rename takes the old name as schema.table.column
                             // and the new name bare. For example, "dbo.T.Qty" with "Quantity".
                             EditData(zf1,
-                                new SqlParameter("@objname", "dbo." + _tbName + "." + Drv.Row[dttbSigne.Columns[3].ColumnName.ToString(), System.Data.DataRowVersion.Original]),
+                                new SqlParameter("@objname", "dbo." + _tbName + "." + oldName),
                                 new SqlParameter("@newname", Drv.Row[3].ToString()));
-                            int key11 = Convert.ToInt32(cfg[cfg.Selection.Row, 0].ToString());
                             zf1 = "update sys_tbSigneDetail_Relation set fName=@fName where tbDetailID=" + key11;
                             EditData(zf1, new SqlParameter("@fName", Convert.ToString(cfg[e.Row, 3])));
                         }
