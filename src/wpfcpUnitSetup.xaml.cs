@@ -397,11 +397,11 @@ namespace WpfMeltalorNew
         }
         private void cfgLeftBottom_Click(object sender, MouseButtonEventArgs e)
         {
-            ynRelationBool = true;
-            // Nothing is loaded when the relation grid is empty; unlike cfgLeftTop_Click this path
-            // has no try/catch.
-            if (this.cfgLeftBottom.Rows.Count > 0)
+            // Nothing is loaded, and ynRelationBool is left as it was, when no relation row is
+            // picked; unlike cfgLeftTop_Click this path has no try/catch.
+            if (this.cfgLeftBottom.Rows.Count > 0 && cfgLeftBottom.Selection.Row >= 0 && cfgLeftBottom[cfgLeftBottom.Selection.Row, 1] != null)
             {
+                ynRelationBool = true;
                 DataEdit de = new DataEdit();
                 int ttag = de.gettbSigne_MainID(cfgLeftBottom[cfgLeftBottom.Selection.Row, 1].ToString(), true);
                 DataTable dt = new DataTable();
