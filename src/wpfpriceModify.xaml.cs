@@ -293,7 +293,7 @@ namespace WpfMeltalorNew
                                 string valuePath = dt.Rows[0][0].ToString();
                                 string DisplayMemberPath = dt.Rows[0][1].ToString();
                                 string SelectedTableName = dt.Rows[0][2].ToString();
-                                texts = edit.GetAllInfo("select " + DisplayMemberPath + " from " + SelectedTableName + " where " + valuePath + "=" + cfg[0, j].ToString());
+                                texts = edit.GetAllInfo("select " + DisplayMemberPath + " from " + SelectedTableName + " where " + valuePath + "='" + cfg[0, j].ToString().Replace("'", "''") + "'");
                             }
                         }
                         txt = txt + cfg.Columns[j].Header + ":" + texts + "  ";
@@ -651,12 +651,12 @@ namespace WpfMeltalorNew
                         File.Delete(rptName);
                         Edit.ReadAndCrearReportFile(reportName);
                     }
-                    this.rep.Load("data\\" + reportName + ".mrt");
+                    this.rep.Load(rptName);
                 }
                 else
                 {
                     Edit.ReadAndCrearReportFile(reportName);
-                    this.rep.Load("data\\" + reportName + ".mrt");
+                    this.rep.Load(rptName);
                 }
             }
             else
