@@ -132,7 +132,7 @@ namespace WpfMeltalorNew
                         File.Delete(rPath);  //删除本地文件
                         d.ReadAndCrearReportFile(rFile);    //读取文件名到本机
                     }
-                    this.rep.Load("data\\" + rFile + ".mrt");
+                    this.rep.Load(rPath);
                     //修改报表的连接字符串
                     ((StiSqlDatabase)this.rep.Dictionary.Databases[0]).ConnectionString = d.myConnString();
 
@@ -142,7 +142,7 @@ namespace WpfMeltalorNew
                 {
                     d.ReadAndCrearReportFile(rFile);    //读取报表文件
                     //加载报表
-                    this.rep.Load("data\\" + rFile + ".mrt");
+                    this.rep.Load(rPath);
                     //修改报表的连接字符串
                     ((StiSqlDatabase)this.rep.Dictionary.Databases[0]).ConnectionString = d.myConnString();
 
@@ -382,9 +382,11 @@ namespace WpfMeltalorNew
         {
             if (this.cfg.Rows.Count > 0)
             {
-                // Column 2 is the table ID and column 0 the report ID; both must parse as integers
-                // or Convert throws. The report ID is kept for the field search dialog.
-                curtbID = Convert.ToInt32(this.cfg[this.cfg.Selection.Row, 2].ToString());
+                // Column 2 is the table ID and column 0 the report ID; an empty table ID counts as 0,
+                // and the report ID must parse as an integer or Convert throws. The report ID is
+                // kept for the field search dialog.
+                string strtbID = Convert.ToString(this.cfg[this.cfg.Selection.Row, 2]);
+                curtbID = strtbID.Length == 0 ? 0 : Convert.ToInt32(strtbID);
                 repid = Convert.ToInt32(this.cfg[this.cfg.Selection.Row, 0].ToString());
                 // The field search menu item is enabled only for rows whose table ID is 999.
                 if (curtbID == 999)
