@@ -156,7 +156,7 @@ namespace WpfMeltalorNew
             // The title colour is saved as the brush's text, for example "#FF000000" for black, so
             // ReadTableData can turn it back into a brush. The title height is always written,
             // which is why btnOK_Click always checks it. Convert.ToInt16 only takes -32768 to
-            // 32767; a larger number passes the digit check but throws here.
+            // 32767, so btnOK_Click also checks that range.
             myedit.EditData("update sys_Setup_0 set pageHeaderVisible=" + tempbool_pageHeaderVisible + ",showQZRowbool=" + tempbool_showQZRowbool + ",titleFont='" + SqlText(txt_titleFont.Text.Trim()) + "',titleFontColor='" + SqlText(txt_titleFontColor.Background.ToString()) + "',titleHeight=" + Convert.ToInt16(txt_titleHeight.Text.Trim()) + " where tableName='" + SqlText(_TableName) + "'", true);
 
             //如果选择打印页头数据进行更新设置
@@ -405,6 +405,7 @@ namespace WpfMeltalorNew
 
             //更新
             IsNumberOrDate MyNumber;
+            short tempShort;
             // A height is checked only when its section is enabled, because updateTableData writes
             // that height only in that case.
             if (ckb_pageHeaderVisible.IsChecked == true)
@@ -417,7 +418,7 @@ namespace WpfMeltalorNew
                 }
                 //判断输入的值是正确的
                 MyNumber = new IsNumberOrDate();
-                if (MyNumber.IsNumber(txt_PageHeaderHeight.Text.Trim()) == false)
+                if (MyNumber.IsNumber(txt_PageHeaderHeight.Text.Trim()) == false || !short.TryParse(txt_PageHeaderHeight.Text.Trim(), out tempShort))
                 {
                     MessageBox.Show("输入格式不正确，必须输入数字！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     txt_PageHeaderHeight.Focus(); return;
@@ -435,7 +436,7 @@ namespace WpfMeltalorNew
                 }
                 //判断输入的值是正确的
                 MyNumber = new IsNumberOrDate();
-                if (MyNumber.IsNumber(txt_pageFooterHeight.Text.Trim()) == false)
+                if (MyNumber.IsNumber(txt_pageFooterHeight.Text.Trim()) == false || !short.TryParse(txt_pageFooterHeight.Text.Trim(), out tempShort))
                 {
                     MessageBox.Show("输入格式不正确，必须输入数字！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                     txt_pageFooterHeight.Focus(); return;
@@ -446,7 +447,7 @@ namespace WpfMeltalorNew
 
             MyNumber = new IsNumberOrDate();
             // The title height is always checked because updateTableData always converts it.
-            if (MyNumber.IsNumber(txt_titleHeight.Text.Trim()) == false)
+            if (MyNumber.IsNumber(txt_titleHeight.Text.Trim()) == false || !short.TryParse(txt_titleHeight.Text.Trim(), out tempShort))
             {
                 MessageBox.Show("输入格式不正确，必须输入数字！", "提示", MessageBoxButton.OK, MessageBoxImage.Asterisk);
                 txt_titleHeight.Focus(); return;
