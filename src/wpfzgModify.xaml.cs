@@ -330,7 +330,7 @@ namespace WpfMeltalorNew
                                 string selectedValuePathField = dt.Rows[0][0].ToString();
                                 string displayMemberPathField = dt.Rows[0][1].ToString();
                                 string selectedTableName = dt.Rows[0][2].ToString();
-                                strValue = Dc.GetAllInfo("select " + displayMemberPathField + " from " + selectedTableName + " where " + selectedValuePathField + "=" + cfg[0, j].ToString());
+                                strValue = Dc.GetAllInfo("select " + displayMemberPathField + " from " + selectedTableName + " where " + selectedValuePathField + "='" + cfg[0, j].ToString().Replace("'", "''") + "'");
                             }
                             else
                             {
@@ -722,12 +722,12 @@ namespace WpfMeltalorNew
                             File.Delete(strFile);
                             Dc.ReadAndCrearReportFile(strReportName);
                         }
-                        this.rep.Load(@"data\" + strReportName + ".mrt");
+                        this.rep.Load(strFile);
                     }
                     else
                     {
                         Dc.ReadAndCrearReportFile(strReportName);
-                        this.rep.Load(@"data\" + strReportName + ".mrt");
+                        this.rep.Load(strFile);
                     }
             }
             else
