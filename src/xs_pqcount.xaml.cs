@@ -139,14 +139,13 @@ namespace WpfMeltalorNew
                     {
                         System.IO.File.Delete(sloadfile); de.ReadAndCrearReportFile(ReportName);
                     }
-                    // Relative path that resolves against the working directory, not against the
-                    // BaseDirectory used in sloadfile.
-                    rep.Load(@"data\" + ReportName + ".mrt");
+                    // Load uses the same BaseDirectory path as the existence and date checks.
+                    rep.Load(sloadfile);
                 }
                 else
                 {
                     de.ReadAndCrearReportFile(ReportName);
-                    rep.Load(@"data\" + ReportName + ".mrt");
+                    rep.Load(sloadfile);
                 }
             }
             else
@@ -173,6 +172,11 @@ namespace WpfMeltalorNew
             string wheresql0 = sqlcommond0 + findsql + " " + groupby0 + " " + sqlorderby0;
             string wheresql1 = sqlcommond1 + findsql + " " + groupby1 + " " + sqlorderby1;
             string wheresql2 = sqlcommond2 + findsql + " " + groupby2 + " " + sqlorderby2;
+            if (rep.DataSources.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！", "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
             StiSqlSource ds = (StiSqlSource)rep.DataSources[0];
             // Command numbers 0, 1 and 2 map by position to DataSources[0], [1] and [2]. A
             // template with fewer than three data sources throws an exception here.
