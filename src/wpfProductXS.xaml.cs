@@ -753,12 +753,12 @@ namespace WpfMeltalorNew
                                 System.IO.File.Delete(path);
                                 m.ReadAndCrearReportFile(strTbName);
                             }
-                            rep.Load(@"data\" + strTbName + ".mrt");
+                            rep.Load(path);
                         }
                         else
                         {
                             m.ReadAndCrearReportFile(strTbName);
-                            rep.Load(@"data\" + strTbName + ".mrt");
+                            rep.Load(path);
                         }
                     }
                     else

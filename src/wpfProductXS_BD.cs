@@ -486,12 +486,12 @@ namespace WpfMeltalorNew
                             File.Delete(AppPath);
                             myde.ReadAndCrearReportFile(strTableName);
                         }
-                        rep.Load("data\\" + strTableName + ".mrt");
+                        rep.Load(AppPath);
                     }
                     else
                     {
                         myde.ReadAndCrearReportFile(strTableName);
-                        rep.Load("data\\" + strTableName + ".mrt");
+                        rep.Load(AppPath);
                     }
                 }
                 else

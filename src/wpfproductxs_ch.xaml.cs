@@ -606,13 +606,13 @@ namespace WpfMeltalorNew
                             System.IO.File.Delete(pathStr);
                             sa.ReadAndCrearReportFile(ReportName);
                         }
-                        rep.Load(@"data\" + ReportName + ".mrt");
+                        rep.Load(pathStr);
                     }
                     else
                     {
                         //如果本地不存在，就从数据库中生成一份
                         sa.ReadAndCrearReportFile(ReportName);
-                        rep.Load(@"data\" + ReportName + ".mrt");
+                        rep.Load(pathStr);
                     }
                 }
                 else

@@ -145,15 +145,13 @@ namespace WpfMeltalorNew
                     {
                         System.IO.File.Delete(sloadfile); de.ReadAndCrearReportFile(ReportName);
                     }
-                    // Relative path that is resolved against the current working directory, while
-                    // the existence check above uses the application base directory. The two only
-                    // match when both directories are the same.
-                    rep.Load(@"data\" + ReportName + ".mrt");
+                    // Load uses the same BaseDirectory path as the existence and date checks.
+                    rep.Load(sloadfile);
                 }
                 else
                 {
                     de.ReadAndCrearReportFile(ReportName);
-                    rep.Load(@"data\" + ReportName + ".mrt");
+                    rep.Load(sloadfile);
                 }
             }
             else
