@@ -42,8 +42,7 @@ namespace WpfMeltalorNew
             xfe.TableName = tbName;
             xfe.ReadXmlFormSizeforWPF(this);
             // Runs before the combo boxes are filled. If the template is not published, only a
-            // message box is shown and rep stays empty, so a later query will fail when it casts
-            // DataSources[0].
+            // message box is shown and rep stays empty, so a later query is refused.
             loadReportFile();
             // The default range runs from the first day of the current month to today. Both values
             // are the text of the date pickers, and that text is pasted into the SQL date filter.
@@ -171,6 +170,11 @@ namespace WpfMeltalorNew
             string sqlorderby0 = de.GetAllInfo("select OrderByText from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=0");
             string sqlorderby1 = de.GetAllInfo("select OrderByText from sys_ReportData1 where repID=" + repID + " and SqlcommandNo=1");
             string findsql = getfindSql();
+            if (rep.DataSources.Count == 0)
+            {
+                MessageBox.Show("用户自定报表还未发布，请联系管理员！", "提示", MessageBoxButton.OK, MessageBoxImage.Information);
+                return;
+            }
             StiSqlSource ds = (StiSqlSource)rep.DataSources[0];
             // The result has the shape command + filter + " " + order by. An empty OrderByText
             // leaves only a trailing space.
