@@ -280,7 +280,7 @@ namespace WpfMeltalorNew
                                     string strName = dt.Rows[0][1].ToString();
 
                                     string getTableName = dt.Rows[0][2].ToString();
-                                    hold = myde.GetAllInfo("select " + strName + " from " + getTableName + " where " + strValue + "=" + cfg[0, i].ToString());
+                                    hold = myde.GetAllInfo("select " + strName + " from " + getTableName + " where " + strValue + "='" + cfg[0, i].ToString().Replace("'", "''") + "'");
                                 }
                             }
                             text = text + cfg.Columns[i].Header + ":" + hold + "  ";
