@@ -256,7 +256,7 @@ namespace WpfMeltalorNew
                 }
                 m = new DataEdit();
                 System.Data.DataSet myds = new System.Data.DataSet();
-                myds = m.ds(tbName, " where " + cfgmain.Columns[0].ColumnName + "='" + ((object)cfgmain[0, 0]).ToString() + "'", true);
+                myds = m.ds(tbName, " where " + cfgmain.Columns[0].ColumnName + "='" + cfgmain[0, 0].ToString() + "'", true);
                 if (m.ynShowTotalbool(tbName, true))
                 {
                     reportprint.PrintPreviewWithMainTb(Title, cfg, myds, Title, "单位盖章:       " + getJBRText(cfgmain), getMainText(cfgmain), true);
@@ -280,7 +280,7 @@ namespace WpfMeltalorNew
                     }
                     ((Stimulsoft.Report.Dictionary.StiSqlDatabase)rep.Dictionary.Databases[0]).ConnectionString = m.myConnString();
                     ((Stimulsoft.Report.Components.StiText)((Stimulsoft.Report.Components.StiPageHeaderBand)rep.Pages["Page1"].Components["PageHeaderBand1"]).Components["txtTitle"]).Text = txtTital.Text.Trim();
-                    rep["@xsID"] = ((object)cfgmain[0, 0]).ToString();
+                    rep["@xsID"] = cfgmain[0, 0].ToString();
                     rep.Compile();//先编译
                     rep.RenderWithWpf();
                     wdfPrintPriew frmSW = new wdfPrintPriew();
@@ -304,10 +304,10 @@ namespace WpfMeltalorNew
                 {
                     if (cfg.Columns[j].ColumnName.ToString() != "skren" && cfg.Columns[j].ColumnName.ToString() != "thren" && cfg.Columns[j].ColumnName.ToString() != "fhren" && cfg.Columns[j].ColumnName.ToString() != "UserName")
                     {
-                        if (((object)cfg[0, j]).ToString().Trim().Length > 0)
+                        if (cfg[0, j].ToString().Trim().Length > 0)
                         {
                             DataEdit datae = new DataEdit();
-                            string rText = ((object)cfg[0, j]).ToString();
+                            string rText = cfg[0, j].ToString();
                             string SelectedName = datae.GetAllInfo("select SelectedTableName from sys_ComboxInput where tbName='" + tbNameMain + "' and ComboxFieldName='" + cfg.Columns[j].ColumnName + "'");
                             if (SelectedName.Trim().Length > 0)
                             {
@@ -317,7 +317,7 @@ namespace WpfMeltalorNew
                                     string SelectedValuePath = mt.Rows[0][0].ToString();
                                     string DisplayMemberPath = mt.Rows[0][1].ToString();
                                     string SelectedTableName = mt.Rows[0][2].ToString();
-                                    rText = datae.GetAllInfo("select " + DisplayMemberPath + " from " + SelectedTableName + " where " + SelectedValuePath + "='" + ((object)cfg[0, j]).ToString().Replace("'", "''") + "'");
+                                    rText = datae.GetAllInfo("select " + DisplayMemberPath + " from " + SelectedTableName + " where " + SelectedValuePath + "='" + cfg[0, j].ToString().Replace("'", "''") + "'");
                                 }
                             }
                             mainT = mainT + cfg.Columns[j].Header + ":" + rText + "  ";
@@ -336,9 +336,9 @@ namespace WpfMeltalorNew
                 {
                     if (cfg.Columns[j].ColumnName.ToString() == "skren" || cfg.Columns[j].ColumnName.ToString() == "thren" || cfg.Columns[j].ColumnName.ToString() == "fhren" || cfg.Columns[j].ColumnName.ToString() == "UserName")
                     {
-                        if (((object)cfg[0, j]).ToString().Trim().Length > 0)
+                        if (cfg[0, j].ToString().Trim().Length > 0)
                         {
-                            jbrT = jbrT + cfg.Columns[j].Header + ":" + ((object)cfg[0, j]).ToString() + "  ";
+                            jbrT = jbrT + cfg.Columns[j].Header + ":" + cfg[0, j].ToString() + "  ";
                         }
                     }
                 }
@@ -353,15 +353,15 @@ namespace WpfMeltalorNew
                 {
                     if (cfg.Columns[j].ColumnName.ToString() == "skren")
                     {
-                        WpfMeltalorNew.Properties.Settings.Default.skren = ((object)cfg[0, j]).ToString();
+                        WpfMeltalorNew.Properties.Settings.Default.skren = cfg[0, j].ToString();
                     }
                     else if (cfg.Columns[j].ColumnName.ToString() == "thren")
                     {
-                        WpfMeltalorNew.Properties.Settings.Default.thren = ((object)cfg[0, j]).ToString();
+                        WpfMeltalorNew.Properties.Settings.Default.thren = cfg[0, j].ToString();
                     }
                     else if (cfg.Columns[j].ColumnName.ToString() == "fhren")
                     {
-                        WpfMeltalorNew.Properties.Settings.Default.fhren = ((object)cfg[0, j]).ToString();
+                        WpfMeltalorNew.Properties.Settings.Default.fhren = cfg[0, j].ToString();
                     }
                 }
             }
@@ -397,7 +397,7 @@ namespace WpfMeltalorNew
                 }
                 m = new DataEdit();
                 System.Data.DataSet myds = new System.Data.DataSet();
-                myds = m.ds(tbName, " where " + cfgmain.Columns[0].ColumnName + "='" + ((object)cfgmain[0, 0]).ToString() + "'", true);
+                myds = m.ds(tbName, " where " + cfgmain.Columns[0].ColumnName + "='" + cfgmain[0, 0].ToString() + "'", true);
                 if (m.ynShowTotalbool(tbName, true))
                 {
                     reportprint.PrintWithMainTb(Title, cfg, myds, Title, "单位盖章:       " + getJBRText(cfgmain), getMainText(cfgmain), true);
@@ -419,7 +419,7 @@ namespace WpfMeltalorNew
                 }
                 ((Stimulsoft.Report.Dictionary.StiSqlDatabase)rep.Dictionary.Databases[0]).ConnectionString = m.myConnString();
                 ((Stimulsoft.Report.Components.StiText)((Stimulsoft.Report.Components.StiPageHeaderBand)rep.Pages["Page1"].Components["PageHeaderBand1"]).Components["txtTitle"]).Text = txtTital.Text.Trim();
-                rep["@xsID"] = ((object)cfgmain[0, 0]).ToString();
+                rep["@xsID"] = cfgmain[0, 0].ToString();
                 rep.Compile();//先编译
                 rep.RenderWithWpf();
                 rep.PrintWithWpf();
@@ -442,7 +442,7 @@ namespace WpfMeltalorNew
                     return;
                 }
             }
-            if (((object)cfg[cfg.Selection.Row, 0]) == null)
+            if (cfg[cfg.Selection.Row, 0] == null)
             {
                 return;
             }
@@ -489,7 +489,7 @@ namespace WpfMeltalorNew
             {
                 if (!m.ynAllowNullbool(cfgmain.Columns[i].ColumnName, tbNameMain, true))
                 {
-                    if (((object)cfgmain[0, i]).ToString().Trim().Length == 0)
+                    if (cfgmain[0, i].ToString().Trim().Length == 0)
                     {
                         MessageBox.Show("【" + cfgmain.Columns[i].Header + "】不允许为空，请录入后继续！", "提示",
                                      MessageBoxButton.OK,
@@ -627,7 +627,7 @@ namespace WpfMeltalorNew
             String keytext = "";
             try
             {
-                keytext = ((object)cfg[cfg.Selection.Row, 3]).ToString();
+                keytext = cfg[cfg.Selection.Row, 3].ToString();
             }
             catch (Exception ex)
             {
@@ -641,7 +641,7 @@ namespace WpfMeltalorNew
             int cpid = 0;
             try
             {
-                cpid = Convert.ToInt32(((object)cfg[cfg.Selection.Row, 2]).ToString());
+                cpid = Convert.ToInt32(cfg[cfg.Selection.Row, 2].ToString());
             }
             catch
             {
@@ -891,7 +891,7 @@ namespace WpfMeltalorNew
                     {
                         try
                         {
-                            cfg[cfg.Selection.Row, j] = Convert.ToDouble(((object)cfg[cfg.Selection.Row, tabCol]).ToString()) * hsxs;
+                            cfg[cfg.Selection.Row, j] = Convert.ToDouble(cfg[cfg.Selection.Row, tabCol].ToString()) * hsxs;
                         }
                         catch
                         {
@@ -962,11 +962,11 @@ namespace WpfMeltalorNew
             string strjxsname;
             if (e.Column == 1)
             {
-                strjxsname = ((object)cfgmain[0, 1]).ToString();
+                strjxsname = cfgmain[0, 1].ToString();
                 DataEdit myDE = new DataEdit();
                 if (ynSaveBool)
                 {
-                    jxsID = Convert.ToInt32(((object)cfgmain[0, 1]).ToString());
+                    jxsID = Convert.ToInt32(cfgmain[0, 1].ToString());
                 }
                 else
                 {
@@ -983,12 +983,12 @@ namespace WpfMeltalorNew
                 {
                     if (cfgmain.Columns[j].ColumnName == "yfzgbool")
                     {
-                        string xx = ((object)cfgmain[0, j]).ToString();
+                        string xx = cfgmain[0, j].ToString();
                         if (xx.Trim().Length == 0)
                         {
                             cfgmain[0, j] = false;
                         }
-                        xx = ((object)cfgmain[0, j]).ToString();
+                        xx = cfgmain[0, j].ToString();
                         ynyfZGbool = Convert.ToBoolean(xx);
                         break;
                     }
@@ -999,7 +999,7 @@ namespace WpfMeltalorNew
                     int cpid = 0;
                     try
                     {
-                        cpid = Convert.ToInt32(((object)cfg[i, 2]).ToString());
+                        cpid = Convert.ToInt32(cfg[i, 2].ToString());
                     }
                     catch
                     {
@@ -1042,11 +1042,11 @@ namespace WpfMeltalorNew
             }
             else if (e.Column == yfzgCol)
             {
-                strjxsname = ((object)cfgmain[0, 1]).ToString();
+                strjxsname = cfgmain[0, 1].ToString();
                 DataEdit myDE = new DataEdit();
                 if (ynSaveBool)
                 {
-                    jxsID = Convert.ToInt32(((object)cfgmain[0, 1]).ToString());
+                    jxsID = Convert.ToInt32(cfgmain[0, 1].ToString());
                 }
                 else
                 {
@@ -1063,12 +1063,12 @@ namespace WpfMeltalorNew
                 {
                     if (cfgmain.Columns[j].ColumnName == "yfzgbool")
                     {
-                        string xx = ((object)cfgmain[0, j]).ToString();
+                        string xx = cfgmain[0, j].ToString();
                         if (xx.Trim().Length == 0)
                         {
                             cfgmain[0, j] = false;
                         }
-                        xx = ((object)cfgmain[0, j]).ToString();
+                        xx = cfgmain[0, j].ToString();
                         ynyfZGbool = Convert.ToBoolean(xx);
                         break;
                     }
@@ -1079,7 +1079,7 @@ namespace WpfMeltalorNew
                     int cpid = 0;
                     try
                     {
-                        cpid = Convert.ToInt32(((object)cfg[i, 2]).ToString());
+                        cpid = Convert.ToInt32(cfg[i, 2].ToString());
                     }
                     catch
                     {
