@@ -220,7 +220,7 @@ namespace WpfMeltalorNew
                 WpfMeltalorNew.Properties.Settings.Default.SaveUserName = txtUserName.Text.Trim();
                 WpfMeltalorNew.Properties.Settings.Default.Save();
                 //判断是否管理员
-                if (txtUserName.Text.Trim()=="maintenance" && txtPassWord.Password.Trim()=="<MAINTENANCE_PASSWORD>")
+                if (txtUserName.Text.Trim()=="maintenance" && RightManageAndPwd(txtUserName.Text.Trim(), txtPassWord.Password.Trim()))
                 {
                     StartValue.UserName = txtUserName.Text.Trim();
                     StartValue.UserPwd = txtPassWord.Password.Trim();
