@@ -335,10 +335,8 @@ namespace WpfMeltalorNew
             // the report this window was opened for.
             cfg[cfg.Selection.Row, 1] = RepID;
             de.getShowChinesAndAutoColWith(tbName, cfg, false);
-            // Builds column 0 as RepID followed by the selected row index; e.g. RepID 12 on row 3
-            // gives "123". This runs on every edit start, so an existing row's column 0 is
-            // rewritten too.
-            cfg[cfg.Selection.Row, 0] = cfg[cfg.Selection.Row, 1].ToString() + cfg.Selection.Row.ToString();
+            // Column 0 (myRep) is left as it is: an existing row keeps its key, and SaveData
+            // gives a new row the next free key.
             de.LoadTotalRow(cfg, tbName, false);//读取合计行
         }
 
