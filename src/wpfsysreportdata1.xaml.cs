@@ -352,7 +352,7 @@ namespace WpfMeltalorNew
                 // Column 0 holds the row key, built by joining repID and the text in column 2. For
                 // example, repID 12 and "05" give "1205". It is rebuilt only when column 2 is the
                 // one edited.
-                cfg[cfg.Selection.Row, 0] = repID.ToString() + cfg[cfg.Selection.Row, 2].ToString();
+                cfg[cfg.Selection.Row, 0] = repID.ToString() + Convert.ToString(cfg[cfg.Selection.Row, 2]);
             }
             DataEdit jdy = new DataEdit();
             jdy.SetupChinesPy(cfg, tbName);
@@ -372,7 +372,7 @@ namespace WpfMeltalorNew
         {
             // The lookup text joins columns 3, 4 and 5 with spaces. For example "A" "01" "Name"
             // becomes "A 01 Name". Trim drops the edge spaces left by empty parts.
-            if (cfg.Rows.Count > 0)
+            if (cfg.Rows.Count > 0 && cfg.SelectedItem is DataRowView)
             {
                 wpfSelectsAll GetBcData1 = new wpfSelectsAll();
                 DataRowView dr = cfg.SelectedItem as DataRowView;
