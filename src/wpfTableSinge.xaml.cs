@@ -107,6 +107,9 @@ namespace WpfMeltalorNew
             DataColumn colfDataType = new DataColumn("fDataType", typeof(String));
             colfDataType.AllowDBNull = true;
             DataColumn colfWS = new DataColumn("fWS", System.Type.GetType("System.Int16"));
+            // A new field row starts with display order and length 0; save puts both into its SQL.
+            colshowXH.DefaultValue = 0;
+            colfWS.DefaultValue = 0;
             DataColumn colfJS = new DataColumn("fJSType", typeof(String));
             DataColumn colfShowBool = new DataColumn("fShowBool", typeof(Boolean));
             colfShowBool.AllowDBNull = true;

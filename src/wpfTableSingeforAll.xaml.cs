@@ -166,6 +166,9 @@ namespace WpfMeltalorNew
             DataColumn fDataType = new DataColumn("fDataType", typeof(System.String));
             fDataType.AllowDBNull = true;
             DataColumn fWS = new DataColumn("fWS", System.Type.GetType("System.Int16"));
+            // A new field row starts with display order and length 0; save puts both into its SQL.
+            showXH.DefaultValue = 0;
+            fWS.DefaultValue = 0;
             DataColumn fJSType = new DataColumn("fJSType", typeof(System.String));
             DataColumn fShowBool = new DataColumn("fShowBool", typeof(System.Boolean));
             fShowBool.AllowDBNull = true;

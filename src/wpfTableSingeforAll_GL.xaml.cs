@@ -129,6 +129,9 @@ namespace WpfMeltalorNew
             // Holds the length for string fields and the number of decimal places for Decimal
             // fields. See the type mapping in tSave_Click.
             DataColumn fWS22 = new DataColumn("fWS", Type.GetType("System.Int16"));
+            // A new field row starts with display order and length 0; save puts both into its SQL.
+            fWS.DefaultValue = 0;
+            fWS22.DefaultValue = 0;
             DataColumn fJSType = new DataColumn("fJSType", typeof(string));
             DataColumn fShowBool = new DataColumn("fShowBool", typeof(bool));
             fShowBool.AllowDBNull = true;
@@ -416,7 +419,7 @@ namespace WpfMeltalorNew
                     jlupd = jlupd + cmd.ExecuteNonQuery();
 
                     // Index 5 is fDataType and index 6 is fWS. fWS must hold an integer, because
-                    // an empty value throws here and the catch below rejects all pending changes.
+                    // an empty value throws here and the catch below rolls the save back.
                     string tbs3 = tbr.Row[5].ToString();
                     int tbs4 = Convert.ToInt32(tbr.Row[6].ToString());
 
